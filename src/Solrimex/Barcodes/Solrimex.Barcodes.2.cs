@@ -562,7 +562,7 @@ internal class EanUpcEncoder : BinaryBarRenderer {
     string caption = digits;
     string bars = this.EncodeBars(style, digits, out text);
     base.ScaleFactor = 1.0f;
-    this.a(caption, digits, bars);
+    this.DrawBarcode(caption, digits, bars);
     return text;
   }
 

@@ -345,7 +345,7 @@ namespace Solrimex.Barcodes
 			BarcodeRenderer barcodeWriter = BarcodeWriterFactory(_style);
 			try
 			{
-				barcodeWriter.Encode(_style,text);
+				barcodeWriter.Validate(_style,text);
 				return true;
 			} 
 			catch (Exception e)
@@ -623,7 +623,7 @@ namespace Solrimex.Barcodes
             int buffSize = 0; 
             int[] Matrix = null;
             DataMatrixSymbolInfo info;
-            ByteDataMatrixEncoder Encoder = new ByteDataMatrixEncoder();
+            DataMatrixEncoder Encoder = new DataMatrixEncoder();
             try
             {
                 // Matrix and info are used after the try, so an exception here always leaves
@@ -1228,6 +1228,16 @@ namespace Solrimex.Barcodes
         #endregion
 
         #region Constructor
+		/// <summary>
+		/// Initializes a new instance of the Pdf417 class.
+		/// </summary>
+		public Pdf417()
+		{
+			_license = LicenseManager.Validate(typeof(Pdf417), this);
+			ForeColor = Color.Black;
+			BackColor = Color.White;
+		}
+
 		/// <summary>
 		/// Finalizes an instance of the Pdf417 class.
 		/// </summary>

@@ -1,5 +1,7 @@
 using System;
-namespace Solrimex.Barcodes.DataMatrix
+namespace Solrimex.Barcodes
+{
+public partial class DataMatrix
 {
 	/// <summary>
 	/// Turns text or bytes into Data Matrix codewords, either in one requested mode or by switching
@@ -959,4 +961,5 @@ namespace Solrimex.Barcodes.DataMatrix
 			return this.dn;
 		}
 	}
+}
 }
