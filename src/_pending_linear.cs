@@ -1,8 +1,0 @@
-// TEMPORARY placeholders so the build compiles; each is replaced by the real encoder.
-using Solrimex.Barcodes;
-internal class Code39Encoder : AlternatingBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
-internal class Code93Encoder : BinaryBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
-internal class CodabarEncoder : AlternatingBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
-internal class MsiPlesseyEncoder : BinaryBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
-internal class Interleaved2of5Encoder : AlternatingBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
-internal class PostnetEncoder : BinaryBarRenderer { public override void Validate(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } public override string Encode(BarcodeStyle s, string t) { throw new System.NotImplementedException(); } }
