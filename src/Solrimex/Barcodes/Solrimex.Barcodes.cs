@@ -1418,7 +1418,7 @@ namespace Solrimex.Barcodes
             if(_symbolOrientation != SymbolOrientation.Horizontal)
             {
                 _bounds.Y = color + rect.Y;
-                _bounds.X = rowby + rect.X;
+                _bounds.X = rect.X + rect.Width - rowby - _rows * _moduleHeight;
                 _bounds.Width  = _rows * _moduleHeight;
                 _bounds.Height = cols * _moduleWidth;
             }
