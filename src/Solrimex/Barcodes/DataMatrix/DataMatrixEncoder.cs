@@ -363,14 +363,14 @@ public partial class DataMatrix
 			if (mode != this.currentEncoding)
 			{
 				// Base256 has no unlatch and ends through its length prefix instead. ASCII needs
-				// nothing before the next latch.
+				// nothing before the next latch. EDIFACT unlatches with its value n.
 				if (this.currentEncoding == SymbolEncoding.Base256)
 				{
 					this.FinishBase256();
 				}
 				else if (this.currentEncoding != SymbolEncoding.ASCII)
 				{
-					base.b(CodewordValues.d);
+					base.b(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.n << 2 : CodewordValues.d);
 				}
 				switch (mode)
 				{
@@ -433,12 +433,13 @@ public partial class DataMatrix
 			{
 				this.FinishBase256();
 			}
-			// codewordCount is taken before the closing CodewordValues.d, so that value is not
-			// counted.
+			// codewordCount is taken before the closing unlatch, so that value is not counted. As
+			// in EncodeEdifact, EDIFACT unlatches only when the symbol has more than two codewords
+			// left.
 			this.codewordCount = this.dm;
-			if (this.currentEncoding != SymbolEncoding.ASCII && this.currentEncoding != SymbolEncoding.Base256)
+			if (this.currentEncoding != SymbolEncoding.ASCII && this.currentEncoding != SymbolEncoding.Base256 && (this.currentEncoding != SymbolEncoding.EDIFACT || base.a(this.dm).h - this.dm > 2))
 			{
-				base.b(CodewordValues.d);
+				base.b(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.n << 2 : CodewordValues.d);
 			}
 			this.h();
 			return this.dn;
@@ -446,7 +447,8 @@ public partial class DataMatrix
 		/// <summary>
 		/// A count below 250 fits one length value. A larger count uses two, count / 250 + 249 and
 		/// count % 250, so 600 gives 251 and 100, filling the slot at base256LengthIndex and the
-		/// one after it.
+		/// one after it. The characters moved up one by the extra slot are randomised again for
+		/// their new positions.
 		/// </summary>
 		private void FinishBase256()
 		{
@@ -457,6 +459,10 @@ public partial class DataMatrix
 				return;
 			}
 			base.c(this.base256LengthIndex);
+			for (int k = this.base256LengthIndex + 2; k < this.dm; k++)
+			{
+				this.gy(base.a((this.dn[k] - base.a(0, k - 1) + 256) % 256, k), k);
+			}
 			int j = base.a(this.base256Count / 250 + 249, this.base256LengthIndex);
 			this.gy(j, this.base256LengthIndex);
 			j = base.a(this.base256Count % 250, this.base256LengthIndex + 1);
@@ -733,8 +739,8 @@ public partial class DataMatrix
 			int[] values = new int[4];
 			int remaining = this.text.Length - this.position;
 			// With at most two characters left, an ASCII tail is tried first. It is kept, with no
-			// EDIFACT unlatch, when symbol.h exceeds the count by at most one. Otherwise,
-			// restoring dm and position discards the trial.
+			// EDIFACT unlatch, when it and any padding fill at most the two codewords left after
+			// the EDIFACT data. Otherwise, restoring dm and position discards the trial.
 			if (remaining <= 2)
 			{
 				int savedCount = this.dm;
@@ -742,7 +748,7 @@ public partial class DataMatrix
 				this.EncodeRemainingAscii();
 				int count = this.dm;
 				DataMatrixSymbolInfo symbol = base.a(count);
-				if (symbol.h - count <= 1)
+				if (symbol.h - savedCount <= 2)
 				{
 					this.currentEncoding = SymbolEncoding.ASCII;
 					return;
@@ -769,15 +775,15 @@ public partial class DataMatrix
 				values[index] = ch & 63;
 				this.position++;
 			}
-			// Four six-bit values make 24 bits, which become three codewords. A zero third byte is
-			// not passed to b.
+			// Four six-bit values make 24 bits, which become three codewords. After the unlatch
+			// value, a zero third byte is not passed to b.
 			int packed = values[0] << 18 | values[1] << 12 | values[2] << 6 | values[3];
 			int codeword = (packed & 16711680) >> 16;
 			base.b(codeword);
 			codeword = (packed & 65280) >> 8;
 			base.b(codeword);
 			codeword = (packed & 255);
-			if (codeword != 0)
+			if (codeword != 0 || this.currentEncoding == SymbolEncoding.EDIFACT)
 			{
 				base.b(codeword);
 			}
