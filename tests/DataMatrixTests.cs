@@ -74,7 +74,11 @@ public class DataMatrixTests
     {
         DataMatrix matrix = NewMatrix(DataMatrix.SymbolEncoding.Auto, DataMatrix.SymbolSize.Symbol12x36);
         matrix.Orientation = DataMatrix.SymbolOrientation.Vertical;
-        Assert.Equal("TURNED", Read(400, (g, r) => matrix.Render("TURNED", g, r)));
+        using (Bitmap bitmap = TestSupport.Draw(400, 400, g => matrix.Render("TURNED", g, new Rectangle(20, 20, 361, 360))))
+        {
+            Assert.Equal("TURNED", TestSupport.Read(bitmap, BarcodeFormat.DATA_MATRIX));
+            Assert.Equal(TestSupport.InkBounds(bitmap), matrix.Bounds);
+        }
         Assert.Equal(12 * matrix.ModuleSize, matrix.Bounds.Width);
         Assert.Equal(36 * matrix.ModuleSize, matrix.Bounds.Height);
     }

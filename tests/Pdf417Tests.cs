@@ -17,28 +17,6 @@ public class Pdf417Tests
         }
     }
 
-    /// <summary>
-    /// The smallest rectangle holding every dark pixel.
-    /// </summary>
-    private static Rectangle InkBounds(Bitmap bitmap)
-    {
-        int left = bitmap.Width, top = bitmap.Height, right = -1, bottom = -1;
-        for (int y = 0; y < bitmap.Height; y++)
-        {
-            for (int x = 0; x < bitmap.Width; x++)
-            {
-                if (bitmap.GetPixel(x, y).R < 128)
-                {
-                    left = Math.Min(left, x);
-                    top = Math.Min(top, y);
-                    right = Math.Max(right, x);
-                    bottom = Math.Max(bottom, y);
-                }
-            }
-        }
-        return Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
-    }
-
     [Fact]
     public void Text_with_mixed_case_digits_punctuation_and_latin1_reads_back()
     {
@@ -90,7 +68,7 @@ public class Pdf417Tests
             Assert.Equal("Vertical symbol", TestSupport.Read(bitmap, BarcodeFormat.PDF_417));
             Assert.Equal(Pdf417.SymbolOrientation.Vertical, pdf.Orientation);
             Assert.True(pdf.Bounds.Height > pdf.Bounds.Width);
-            Assert.Equal(InkBounds(bitmap), pdf.Bounds);
+            Assert.Equal(TestSupport.InkBounds(bitmap), pdf.Bounds);
         }
     }
 
@@ -107,7 +85,7 @@ public class Pdf417Tests
             int mh = pdf.ModuleHeight;
             Assert.Equal((17 + (pdf.Columns + 1) * 17 + 1) * mw, b.Width);
             Assert.Equal(pdf.Rows * mh, b.Height);
-            Assert.Equal(InkBounds(bitmap), b);
+            Assert.Equal(TestSupport.InkBounds(bitmap), b);
             Func<int, int, bool> dark = (x, y) => bitmap.GetPixel(x, y).R < 128;
             for (int r = 0; r < pdf.Rows; r++)
             {

@@ -79,4 +79,26 @@ internal static class TestSupport
         Result result = reader.Decode(bitmap);
         return result == null ? null : result.Text;
     }
+
+    /// <summary>
+    /// The smallest rectangle holding every dark pixel.
+    /// </summary>
+    public static Rectangle InkBounds(Bitmap bitmap)
+    {
+        int left = bitmap.Width, top = bitmap.Height, right = -1, bottom = -1;
+        for (int y = 0; y < bitmap.Height; y++)
+        {
+            for (int x = 0; x < bitmap.Width; x++)
+            {
+                if (bitmap.GetPixel(x, y).R < 128)
+                {
+                    left = Math.Min(left, x);
+                    top = Math.Min(top, y);
+                    right = Math.Max(right, x);
+                    bottom = Math.Max(bottom, y);
+                }
+            }
+        }
+        return Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
+    }
 }

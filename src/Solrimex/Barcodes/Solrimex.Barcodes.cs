@@ -795,9 +795,10 @@ namespace Solrimex.Barcodes
                     if(_orientation != SymbolOrientation.Horizontal)
                     {
                         // In vertical mode the drawing happened in rotated coordinates starting at
-                        // 0,0. The bounds therefore add rect's offset and swap width and height.
+                        // 0,0, with x measured from rect's right edge. The bounds therefore add
+                        // rect's offset, count x back from that edge and swap width and height.
                         _bounds.Y      = y + rect.Y;
-                        _bounds.X      = x + rect.X;
+                        _bounds.X      = rect.X + rect.Width - x - _rows * _moduleSize;
                         _bounds.Width  = _rows    * _moduleSize;
                         _bounds.Height = _columns * _moduleSize;
                     }
