@@ -340,8 +340,8 @@ namespace Solrimex.Barcodes
 		/// <returns> True if the barcode is valid, false otherwise </returns>
 		public bool Validate(string text, bool allowExceptions) 
 		{
-			// The text is validated by the renderer's full build, which draws nothing. Any failure becomes an
-			// ArgumentException that keeps only the message.
+			// The text is validated by the renderer's full build, which draws nothing. Any failure
+			// becomes an ArgumentException that keeps only the message.
 			BarcodeRenderer barcodeWriter = BarcodeWriterFactory(_style);
 			try
 			{
