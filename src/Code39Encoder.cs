@@ -9,9 +9,10 @@ using Solrimex.Barcodes;
 internal class Code39Encoder : AlternatingBarRenderer
 {
   /// <summary>
-  /// The 43 data characters in order of their check value, 0 to 42.
+  /// The 43 data characters in order of their check value, 0 to 42. Code 93 gives its 43 characters
+  /// the same values.
   /// </summary>
-  private const string Characters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
+  internal const string Characters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
 
   private const string StartStopPattern = "nwnnwnwnn";
 

@@ -10,13 +10,8 @@ using Solrimex.Barcodes;
 internal class Code93Encoder : BinaryBarRenderer
 {
   /// <summary>
-  /// The 43 data characters in order of their value, 0 to 42. Values 43 to 46 are the shift
-  /// characters ($), (%), (/) and (+), which have no character of their own.
-  /// </summary>
-  private const string Characters = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
-
-  /// <summary>
-  /// The shifts in the order of their values 43 to 46, as Code39Encoder.GetExtendedPair names them.
+  /// The shifts in the order of their values 43 to 46, after the 43 characters of
+  /// Code39Encoder.Characters, as Code39Encoder.GetExtendedPair names them.
   /// </summary>
   private const string Shifts = "$%/+";
 
@@ -74,11 +69,11 @@ internal class Code93Encoder : BinaryBarRenderer
         if (pair.Length == 2)
         {
           values.Add(43 + Shifts.IndexOf(pair[0]));
-          values.Add(Characters.IndexOf(pair[1]));
+          values.Add(Code39Encoder.Characters.IndexOf(pair[1]));
           continue;
         }
       }
-      int value = Characters.IndexOf(character);
+      int value = Code39Encoder.Characters.IndexOf(character);
       if (value < 0)
       {
         throw new System.ArgumentException("Invalid character(s) for Code 93 symbology.");
