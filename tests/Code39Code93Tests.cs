@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using Solrimex.Barcodes;
 using Xunit;
@@ -27,20 +26,6 @@ public class Code39Code93Tests
         {
             Assert.Equal(expected, barcode.EncodedText);
             Assert.Equal(expected, TestSupport.Read(bitmap, code39 ? BarcodeFormat.CODE_39 : BarcodeFormat.CODE_93, extended));
-        }
-    }
-
-    [Theory]
-    [InlineData(BarcodeStyle.Code39, "A*B")]
-    [InlineData(BarcodeStyle.Code39Ext, "\u00e9")]
-    [InlineData(BarcodeStyle.Code93, "abc")]
-    public void Bad_character_throws(BarcodeStyle style, string text)
-    {
-        Barcode barcode = TestSupport.NewBarcode(style);
-        using (Bitmap bitmap = new Bitmap(10, 10))
-        using (Graphics g = Graphics.FromImage(bitmap))
-        {
-            Assert.Throws<ArgumentException>(() => barcode.Render(text, g, new Rectangle(0, 0, 10, 10)));
         }
     }
 }

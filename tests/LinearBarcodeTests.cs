@@ -68,6 +68,15 @@ public class LinearBarcodeTests
     [InlineData(BarcodeStyle.Ean13, "40063813339A")]
     [InlineData(BarcodeStyle.UpcA, "0360002914")]
     [InlineData(BarcodeStyle.UpcE, "01234500012")]
+    [InlineData(BarcodeStyle.Code39, "A*B")]
+    [InlineData(BarcodeStyle.Code39Ext, "\u00e9")]
+    [InlineData(BarcodeStyle.Code93, "abc")]
+    [InlineData(BarcodeStyle.Codabar, "12a")]
+    [InlineData(BarcodeStyle.Codabar, "A12")]
+    [InlineData(BarcodeStyle.MsiPlessey, "12a")]
+    [InlineData(BarcodeStyle.Interleaved2of5, "12a")]
+    [InlineData(BarcodeStyle.Postnet, "1234")]
+    [InlineData(BarcodeStyle.Postnet, "1234a")]
     public void Bad_input_throws_from_Render(BarcodeStyle style, string text)
     {
         Barcode barcode = TestSupport.NewBarcode(style);

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.Text;
 using Solrimex.Barcodes;
@@ -56,23 +55,6 @@ public class LinearEncoderTests
                 inBar = dark;
             }
             Assert.Equal(bars, read.ToString());
-        }
-    }
-
-    [Theory]
-    [InlineData(BarcodeStyle.Codabar, "12a")]
-    [InlineData(BarcodeStyle.Codabar, "A12")]
-    [InlineData(BarcodeStyle.MsiPlessey, "12a")]
-    [InlineData(BarcodeStyle.Interleaved2of5, "12a")]
-    [InlineData(BarcodeStyle.Postnet, "1234")]
-    [InlineData(BarcodeStyle.Postnet, "1234a")]
-    public void Bad_input_throws(BarcodeStyle style, string text)
-    {
-        Barcode barcode = TestSupport.NewBarcode(style);
-        using (Bitmap bitmap = new Bitmap(10, 10))
-        using (Graphics g = Graphics.FromImage(bitmap))
-        {
-            Assert.Throws<ArgumentException>(() => barcode.Render(text, g, new Rectangle(0, 0, 10, 10)));
         }
     }
 }
