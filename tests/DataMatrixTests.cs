@@ -36,6 +36,7 @@ public class DataMatrixTests
     [InlineData(DataMatrix.SymbolEncoding.Auto, "Order 4711: 12 boxes, ABC-99")]
     [InlineData(DataMatrix.SymbolEncoding.Auto, "2*2C1A>113 00AA>B3*110C")] // EDIFACT, then ASCII
     [InlineData(DataMatrix.SymbolEncoding.Auto, "A/B.C-D:E/F.G-H:")] // ends in EDIFACT
+    [InlineData(DataMatrix.SymbolEncoding.Auto, "A/B.C-D:E/F123")] // leaves EDIFACT two codewords from the end
     [InlineData(DataMatrix.SymbolEncoding.ASCII, "Hello, World! 2024")]
     [InlineData(DataMatrix.SymbolEncoding.C40, "PART NO 12345 REV B")]
     [InlineData(DataMatrix.SymbolEncoding.Text, "lower case text 42")]

@@ -423,6 +423,12 @@ public partial class DataMatrix
 						break;
 					case SymbolEncoding.EDIFACT:
 						this.EncodeEdifactGroup();
+						// A reader returns to ASCII by itself within the symbol's last two
+						// codewords, so a short tail is tried there before SelectEncoding unlatches.
+						if (this.text.Length - this.position <= 2)
+						{
+							this.EncodeAsciiTail();
+						}
 						break;
 					case SymbolEncoding.Base256:
 						this.EncodeBase256Char();
@@ -738,23 +744,10 @@ public partial class DataMatrix
 		{
 			int[] values = new int[4];
 			int remaining = this.text.Length - this.position;
-			// With at most two characters left, an ASCII tail is tried first. It is kept, with no
-			// EDIFACT unlatch, when it and any padding fill at most the two codewords left after
-			// the EDIFACT data. Otherwise, restoring dm and position discards the trial.
-			if (remaining <= 2)
+			// With at most two characters left, an ASCII tail is tried first.
+			if (remaining <= 2 && this.EncodeAsciiTail())
 			{
-				int savedCount = this.dm;
-				int savedPosition = this.position;
-				this.EncodeRemainingAscii();
-				int count = this.dm;
-				DataMatrixSymbolInfo symbol = base.a(count);
-				if (symbol.h - savedCount <= 2)
-				{
-					this.currentEncoding = SymbolEncoding.ASCII;
-					return;
-				}
-				this.dm = savedCount;
-				this.position = savedPosition;
+				return;
 			}
 			for (int index = 0; index < 4; index++)
 			{
@@ -787,6 +780,27 @@ public partial class DataMatrix
 			{
 				base.b(codeword);
 			}
+		}
+		/// <summary>
+		/// The ASCII tail is kept, with no EDIFACT unlatch, when it and any padding fill at most the
+		/// two codewords left after the EDIFACT data. Otherwise, restoring dm and position discards
+		/// the trial.
+		/// </summary>
+		private bool EncodeAsciiTail()
+		{
+			int savedCount = this.dm;
+			int savedPosition = this.position;
+			this.EncodeRemainingAscii();
+			int count = this.dm;
+			DataMatrixSymbolInfo symbol = base.a(count);
+			if (symbol.h - savedCount <= 2)
+			{
+				this.currentEncoding = SymbolEncoding.ASCII;
+				return true;
+			}
+			this.dm = savedCount;
+			this.position = savedPosition;
+			return false;
 		}
 		private void EncodeRemainingAscii()
 		{
