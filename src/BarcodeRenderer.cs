@@ -219,6 +219,7 @@ internal abstract partial class BarcodeRenderer
       format.Alignment = StringAlignment.Center;
       format.LineAlignment = StringAlignment.Center;
       this.Graphics.DrawString(text, this.Font, this.ForeBrush, textArea, format);
+      format.Dispose();
     }
   }
 }

@@ -1054,12 +1054,12 @@ internal class Code128Barcode : BinaryBarRenderer
         int weight = 1;
         while (position < digits.Length)
         {
-          // Any failure in a pair becomes this single ArgumentException. That covers a non-digit
-          // the parser rejects and a pair like "-1" that parses but LookupCodeC refuses.
+          // Any failure in a pair becomes this single ArgumentException. That covers a non-digit,
+          // a sign or a space, all of which the parser rejects with NumberStyles.None.
           try
           {
             // Parses with the current culture because the provider is null.
-            int number = int.Parse(digits.Substring(position, 2), null);
+            int number = int.Parse(digits.Substring(position, 2), System.Globalization.NumberStyles.None, null);
             LookupCodeC(number, out pattern, out value);
             bars.Append(pattern);
             checksum += weight * value;

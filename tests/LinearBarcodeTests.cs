@@ -65,6 +65,7 @@ public class LinearBarcodeTests
     [Theory]
     [InlineData(BarcodeStyle.Code128A, "lower")]
     [InlineData(BarcodeStyle.Code128C, "12a4")]
+    [InlineData(BarcodeStyle.Code128C, "12 4")]
     [InlineData(BarcodeStyle.Ean13, "40063813339A")]
     [InlineData(BarcodeStyle.UpcA, "0360002914")]
     [InlineData(BarcodeStyle.UpcE, "01234500012")]

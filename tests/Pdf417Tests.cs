@@ -103,9 +103,15 @@ public class Pdf417Tests
     {
         Pdf417 pdf = TestSupport.NewPdf417();
         pdf.Layout = Pdf417.SymbolLayout.Manual;
+        pdf.Orientation = Pdf417.SymbolOrientation.Vertical;
         pdf.Rows = 3;
         pdf.Columns = 2;
-        Assert.Throws<ArgumentException>(() => RenderAndRead(pdf, "More text than six cells can hold", 600, 300));
+        using (Bitmap bitmap = new Bitmap(10, 10))
+        using (Graphics g = Graphics.FromImage(bitmap))
+        {
+            Assert.Throws<ArgumentException>(() => pdf.Render("More text than six cells can hold", g, new Rectangle(0, 0, 300, 600)));
+            Assert.True(g.Transform.IsIdentity); // the rotation is undone
+        }
     }
 
     [Fact]

@@ -1393,8 +1393,16 @@ namespace Solrimex.Barcodes
             }
 
             // Runs after the Auto dimensions are chosen. It throws on any violation and never
-            // returns false.
-            CheckParams(size);
+            // returns false. The saved state is restored before the exception leaves.
+            try
+            {
+                CheckParams(size);
+            }
+            catch
+            {
+                g.Restore(state);
+                throw;
+            }
 
             // Unused cells of the rows * columns grid are filled with latch_char. codeWords[0]
             // counts itself, the message and the padding, but not the correction codewords. For
@@ -1477,8 +1485,8 @@ namespace Solrimex.Barcodes
         /// <summary>
         /// Starts with about sqrt(n / 5) columns, using integer division, and takes rows as the
         /// smallest count that holds n codewords. For example, n = 100 gives 4 columns and 25 rows.
-        /// Columns are then reduced while the grid exceeds 925 cells. Rows above 90 are left for
-        /// CheckParams to reject.
+        /// Columns are then reduced, down to one, while the grid exceeds 925 cells. Rows above 90
+        /// are left for CheckParams to reject.
         /// </summary>
         private void CalculateDimensions(int codeWords, ref int cols, ref int rows)
         {
@@ -1490,7 +1498,7 @@ namespace Solrimex.Barcodes
             {
                 rows = rows + 1;
             }
-            while(rows*cols > 925 || rows*cols < codeWords)
+            while(cols > 1 && (rows*cols > 925 || rows*cols < codeWords))
             {
                 cols = cols - 1;
                 rows = codeWords/cols;

@@ -333,6 +333,7 @@ public partial class DataMatrix
 			asciiCost = Math.Ceiling(asciiCost);
 			c40Cost = Math.Ceiling(c40Cost);
 			textCost = Math.Ceiling(textCost);
+			x12Cost = Math.Ceiling(x12Cost);
 			base256Cost = Math.Ceiling(base256Cost);
 			edifactCost = Math.Ceiling(edifactCost);
 			if (asciiCost <= c40Cost && asciiCost <= textCost && asciiCost <= x12Cost && asciiCost <= edifactCost && asciiCost <= base256Cost)
