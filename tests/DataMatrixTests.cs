@@ -123,7 +123,7 @@ public class DataMatrixTests
         using (DataMatrix.DataMatrixEncoder encoder = new DataMatrix.DataMatrixEncoder())
         {
             int[] codewords = encoder.EncodeBytes(new byte[600]);
-            Assert.Equal(CodewordValues.b, codewords[0]);
+            Assert.Equal(CodewordValues.LatchBase256, codewords[0]);
             Assert.Equal(251, Unrandomise(codewords[1], 1));
             Assert.Equal(100, Unrandomise(codewords[2], 2));
             Assert.Equal(0, Unrandomise(codewords[3], 3));
@@ -140,7 +140,7 @@ public class DataMatrixTests
             int[] codewords = encoder.Encode(text, DataMatrix.SymbolEncoding.Auto);
             // The latch, two length values written when the run ends, then the characters
             // randomised for the positions they end up at.
-            Assert.Equal(CodewordValues.b, codewords[0]);
+            Assert.Equal(CodewordValues.LatchBase256, codewords[0]);
             Assert.Equal(250, Unrandomise(codewords[1], 1));
             Assert.Equal(10, Unrandomise(codewords[2], 2));
             Assert.All(Enumerable.Range(3, 260), i => Assert.Equal(0xe9, Unrandomise(codewords[i], i)));
@@ -156,7 +156,7 @@ public class DataMatrixTests
     {
         DataMatrixEncoderBase encoder = new DataMatrix.DataMatrixEncoder();
         encoder.SetSymbolSize(set);
-        Assert.Equal(expected, encoder.AssessInputData(count).ej);
+        Assert.Equal(expected, encoder.AssessInputData(count).Size);
         Assert.Throws<ArgumentException>(() => encoder.AssessInputData(1559));
     }
 

@@ -658,22 +658,22 @@ namespace Solrimex.Barcodes {
 internal partial struct DataMatrixSymbolInfo {
 	// Methods
 	public int TotalSize() {
-		return (h + i);
+		return (DataCodewords + ErrorCodewords);
 	}
 	
-	public DataMatrixSymbolInfo(Solrimex.Barcodes.DataMatrix.SymbolSize size, int value1, int value2, int value3, int value4, int value5, int value6, int value7, int value8, int value9, int value10, int value11, int value12) {
-		ej = size;
-		ek = value1;
-		b = value2;
-		c = value3;
-		d = value4;
-		e = value5;
-		f = value6;
-		g = value7;
-		h = value8;
-		i = value9;
-		j = value10;
-		k = value11;
-		l = value12;
+	public DataMatrixSymbolInfo(Solrimex.Barcodes.DataMatrix.SymbolSize size, int rows, int columns, int regionRows, int regionColumns, int regionCount, int matrixRows, int matrixColumns, int dataCodewords, int errorCodewords, int blockCount, int blockDataCodewords, int blockErrorCodewords) {
+		Size = size;
+		SymbolDataRows = rows;
+		SymbolDataColumns = columns;
+		DataRegionRows = regionRows;
+		DataRegionColumns = regionColumns;
+		DataRegionCount = regionCount;
+		MatrixRows = matrixRows;
+		MatrixColumns = matrixColumns;
+		DataCodewords = dataCodewords;
+		ErrorCodewords = errorCodewords;
+		BlockCount = blockCount;
+		BlockDataCodewords = blockDataCodewords;
+		BlockErrorCodewords = blockErrorCodewords;
 	}
 }

@@ -29,8 +29,9 @@ public partial class DataMatrix
 		}
 		public void Dispose()
 		{
-			// Clears dn and the mapper delegates, so the instance cannot be used after Dispose.
-			this.dn = null;
+			// Clears codewords and the mapper delegates, so the instance cannot be used after
+			// Dispose.
+			this.codewords = null;
 			this.text = string.Empty;
 			this.c40Mapper = null;
 			this.textMapper = null;
@@ -364,36 +365,36 @@ public partial class DataMatrix
 			if (mode != this.currentEncoding)
 			{
 				// Base256 has no unlatch and ends through its length prefix instead. ASCII needs
-				// nothing before the next latch. EDIFACT unlatches with its value n.
+				// nothing before the next latch. EDIFACT unlatches with EdifactUnlatch.
 				if (this.currentEncoding == SymbolEncoding.Base256)
 				{
 					this.FinishBase256();
 				}
 				else if (this.currentEncoding != SymbolEncoding.ASCII)
 				{
-					base.b(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.n << 2 : CodewordValues.d);
+					base.Append(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.EdifactUnlatch << 2 : CodewordValues.Unlatch);
 				}
 				switch (mode)
 				{
 					case SymbolEncoding.X12:
-						base.b(CodewordValues.g);
+						base.Append(CodewordValues.LatchX12);
 						break;
 					case SymbolEncoding.Text:
-						base.b(CodewordValues.f);
+						base.Append(CodewordValues.LatchText);
 						break;
 					case SymbolEncoding.Base256:
-						base.b(CodewordValues.b);
-						base.b(0);
+						base.Append(CodewordValues.LatchBase256);
+						base.Append(0);
 						this.base256Count = 0;
 						// The 0 reserves the length slot. FinishBase256 returns to
 						// base256LengthIndex once the number of Base256 characters is known.
-						this.base256LengthIndex = this.dm - 1;
+						this.base256LengthIndex = this.size - 1;
 						break;
 					case SymbolEncoding.EDIFACT:
-						base.b(CodewordValues.h);
+						base.Append(CodewordValues.LatchEdifact);
 						break;
 					case SymbolEncoding.C40:
-						base.b(CodewordValues.e);
+						base.Append(CodewordValues.LatchC40);
 						break;
 				}
 				this.currentEncoding = mode;
@@ -443,13 +444,13 @@ public partial class DataMatrix
 			// codewordCount is taken before the closing unlatch, so that value is not counted. As
 			// in EncodeEdifact, EDIFACT unlatches only when the symbol has more than two codewords
 			// left.
-			this.codewordCount = this.dm;
-			if (this.currentEncoding != SymbolEncoding.ASCII && this.currentEncoding != SymbolEncoding.Base256 && (this.currentEncoding != SymbolEncoding.EDIFACT || base.a(this.dm).h - this.dm > 2))
+			this.codewordCount = this.size;
+			if (this.currentEncoding != SymbolEncoding.ASCII && this.currentEncoding != SymbolEncoding.Base256 && (this.currentEncoding != SymbolEncoding.EDIFACT || base.ChooseSymbol(this.size).DataCodewords - this.size > 2))
 			{
-				base.b(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.n << 2 : CodewordValues.d);
+				base.Append(this.currentEncoding == SymbolEncoding.EDIFACT ? CodewordValues.EdifactUnlatch << 2 : CodewordValues.Unlatch);
 			}
-			this.h();
-			return this.dn;
+			this.Pad();
+			return this.codewords;
 		}
 		/// <summary>
 		/// A count below 250 fits one length value. A larger count uses two, count / 250 + 249 and
@@ -461,24 +462,24 @@ public partial class DataMatrix
 		{
 			if (this.base256Count < 250)
 			{
-				int i = base.a(this.base256Count, this.base256LengthIndex);
-				this.gy(i, this.base256LengthIndex);
+				int i = base.Randomise255(this.base256Count, this.base256LengthIndex);
+				this.SetCodeword(i, this.base256LengthIndex);
 				return;
 			}
-			base.c(this.base256LengthIndex);
-			for (int k = this.base256LengthIndex + 2; k < this.dm; k++)
+			base.OpenSlot(this.base256LengthIndex);
+			for (int k = this.base256LengthIndex + 2; k < this.size; k++)
 			{
-				this.gy(base.a((this.dn[k] - base.a(0, k - 1) + 256) % 256, k), k);
+				this.SetCodeword(base.Randomise255((this.codewords[k] - base.Randomise255(0, k - 1) + 256) % 256, k), k);
 			}
-			int j = base.a(this.base256Count / 250 + 249, this.base256LengthIndex);
-			this.gy(j, this.base256LengthIndex);
-			j = base.a(this.base256Count % 250, this.base256LengthIndex + 1);
-			this.gy(j, this.base256LengthIndex + 1);
+			int j = base.Randomise255(this.base256Count / 250 + 249, this.base256LengthIndex);
+			this.SetCodeword(j, this.base256LengthIndex);
+			j = base.Randomise255(this.base256Count % 250, this.base256LengthIndex + 1);
+			this.SetCodeword(j, this.base256LengthIndex + 1);
 		}
 		private void EncodeBase256Char()
 		{
-			int codeword = base.a((int)this.text[this.position], this.dm);
-			base.b(codeword);
+			int codeword = base.Randomise255((int)this.text[this.position], this.size);
+			base.Append(codeword);
 			this.position++;
 			this.base256Count++;
 		}
@@ -489,21 +490,21 @@ public partial class DataMatrix
 				throw new ArgumentException("Invalid value for Numeric Encodation.");
 			}
 			// Digit pairs map to 130 through 229, so "42" becomes 172.
-			base.b(value + 130);
+			base.Append(value + 130);
 		}
 		private void EncodeAsciiChar(char ch)
 		{
 			// Characters 0 to 127 are written as value + 1. Characters 128 to 255 take
-			// CodewordValues.c and then value - 127. Anything above 255 throws.
+			// CodewordValues.UpperShift and then value - 127. Anything above 255 throws.
 			if (ch >= '\0' && ch <= '\u007f')
 			{
-				base.b((int)(ch + '\u0001'));
+				base.Append((int)(ch + '\u0001'));
 				return;
 			}
 			if (ch >= '\u0080' && ch <= 'ÿ')
 			{
-				base.b(CodewordValues.c);
-				base.b((int)(ch - '\u0080' + '\u0001'));
+				base.Append(CodewordValues.UpperShift);
+				base.Append((int)(ch - '\u0080' + '\u0001'));
 				return;
 			}
 			throw new ArgumentException("Invalid Character for ASCII Encodation.");
@@ -561,7 +562,7 @@ public partial class DataMatrix
 				this.position += consumed;
 				return;
 			}
-			base.b(CodewordValues.d);
+			base.Append(CodewordValues.Unlatch);
 			this.currentEncoding = SymbolEncoding.ASCII;
 			this.EncodeRemainingAscii();
 		}
@@ -575,8 +576,8 @@ public partial class DataMatrix
 				// Three values of 0 to 39 fit 16 bits. For example, C40 "ABC" gives 14, 15, 16,
 				// which is 23017, written as 89 and 233.
 				int packed = 1600 * first + 40 * second + third + 1;
-				base.b(packed / 256);
-				base.b(packed % 256);
+				base.Append(packed / 256);
+				base.Append(packed % 256);
 			}
 		}
 		private int[] MapC40Char(char ch)
@@ -752,11 +753,11 @@ public partial class DataMatrix
 			}
 			for (int index = 0; index < 4; index++)
 			{
-				// When the text ends, CodewordValues.n takes the next slot and the mode returns to
-				// ASCII. Any slots after it stay 0.
+				// When the text ends, CodewordValues.EdifactUnlatch takes the next slot and the mode
+				// returns to ASCII. Any slots after it stay 0.
 				if (this.position == this.text.Length)
 				{
-					values[index] = CodewordValues.n;
+					values[index] = CodewordValues.EdifactUnlatch;
 					this.currentEncoding = SymbolEncoding.ASCII;
 					break;
 				}
@@ -770,36 +771,36 @@ public partial class DataMatrix
 				this.position++;
 			}
 			// Four six-bit values make 24 bits, which become three codewords. After the unlatch
-			// value, a zero third byte is not passed to b.
+			// value, a zero third byte is not appended.
 			int packed = values[0] << 18 | values[1] << 12 | values[2] << 6 | values[3];
 			int codeword = (packed & 16711680) >> 16;
-			base.b(codeword);
+			base.Append(codeword);
 			codeword = (packed & 65280) >> 8;
-			base.b(codeword);
+			base.Append(codeword);
 			codeword = (packed & 255);
 			if (codeword != 0 || this.currentEncoding == SymbolEncoding.EDIFACT)
 			{
-				base.b(codeword);
+				base.Append(codeword);
 			}
 		}
 		/// <summary>
 		/// The ASCII tail is kept, with no EDIFACT unlatch, when it and any padding fill at most the
-		/// two codewords left after the EDIFACT data. Otherwise, restoring dm and position discards
-		/// the trial.
+		/// two codewords left after the EDIFACT data. Otherwise, restoring size and position
+		/// discards the trial.
 		/// </summary>
 		private bool EncodeAsciiTail()
 		{
-			int savedCount = this.dm;
+			int savedCount = this.size;
 			int savedPosition = this.position;
 			this.EncodeRemainingAscii();
-			int count = this.dm;
-			DataMatrixSymbolInfo symbol = base.a(count);
-			if (symbol.h - savedCount <= 2)
+			int count = this.size;
+			DataMatrixSymbolInfo symbol = base.ChooseSymbol(count);
+			if (symbol.DataCodewords - savedCount <= 2)
 			{
 				this.currentEncoding = SymbolEncoding.ASCII;
 				return true;
 			}
-			this.dm = savedCount;
+			this.size = savedCount;
 			this.position = savedPosition;
 			return false;
 		}
@@ -816,38 +817,38 @@ public partial class DataMatrix
 			this.text = value;
 			this.position = 0;
 			this.EncodeRemainingAscii();
-			this.codewordCount = this.dm;
-			this.h();
+			this.codewordCount = this.size;
+			this.Pad();
 		}
 		private void EncodeEdifact(string value)
 		{
 			this.text = value;
 			this.position = 0;
 			this.currentEncoding = SymbolEncoding.EDIFACT;
-			base.b(CodewordValues.h);
+			base.Append(CodewordValues.LatchEdifact);
 			while (this.position < this.text.Length)
 			{
 				this.EncodeEdifactGroup();
 			}
-			this.codewordCount = this.dm;
+			this.codewordCount = this.size;
 			if (this.currentEncoding == SymbolEncoding.EDIFACT)
 			{
 				int count = this.codewordCount;
-				// The closing CodewordValues.n value is written only when symbol.h exceeds the
-				// count by more than two.
-				if (base.a(count).h - count > 2)
+				// The closing CodewordValues.EdifactUnlatch value is written only when the symbol's
+				// DataCodewords exceed the count by more than two.
+				if (base.ChooseSymbol(count).DataCodewords - count > 2)
 				{
-					int unlatch = CodewordValues.n << 2;
-					base.b(unlatch);
+					int unlatch = CodewordValues.EdifactUnlatch << 2;
+					base.Append(unlatch);
 					this.currentEncoding = SymbolEncoding.ASCII;
 				}
 			}
 			this.currentEncoding = SymbolEncoding.ASCII;
-			this.h();
+			this.Pad();
 		}
 		private void EncodeC40(string value)
 		{
-			base.b(CodewordValues.e);
+			base.Append(CodewordValues.LatchC40);
 			this.currentEncoding = SymbolEncoding.C40;
 			this.text = value;
 			this.position = 0;
@@ -855,16 +856,16 @@ public partial class DataMatrix
 			{
 				this.EncodeTriplets(this.c40Mapper);
 			}
-			this.codewordCount = this.dm;
+			this.codewordCount = this.size;
 			if (this.currentEncoding != SymbolEncoding.ASCII)
 			{
-				base.b(CodewordValues.d);
+				base.Append(CodewordValues.Unlatch);
 			}
-			this.h();
+			this.Pad();
 		}
 		private void EncodeText(string value)
 		{
-			base.b(CodewordValues.f);
+			base.Append(CodewordValues.LatchText);
 			this.currentEncoding = SymbolEncoding.Text;
 			this.text = value;
 			this.position = 0;
@@ -872,16 +873,16 @@ public partial class DataMatrix
 			{
 				this.EncodeTriplets(this.textMapper);
 			}
-			this.codewordCount = this.dm;
+			this.codewordCount = this.size;
 			if (this.currentEncoding != SymbolEncoding.ASCII)
 			{
-				base.b(CodewordValues.d);
+				base.Append(CodewordValues.Unlatch);
 			}
-			this.h();
+			this.Pad();
 		}
 		private void EncodeX12(string value)
 		{
-			base.b(CodewordValues.g);
+			base.Append(CodewordValues.LatchX12);
 			this.currentEncoding = SymbolEncoding.X12;
 			this.text = value;
 			this.position = 0;
@@ -889,16 +890,16 @@ public partial class DataMatrix
 			{
 				this.EncodeTriplets(this.x12Mapper);
 			}
-			this.codewordCount = this.dm;
+			this.codewordCount = this.size;
 			if (this.currentEncoding != SymbolEncoding.ASCII)
 			{
-				base.b(CodewordValues.d);
+				base.Append(CodewordValues.Unlatch);
 			}
-			this.h();
+			this.Pad();
 		}
 		private void EncodeBase256(string value)
 		{
-			base.b(CodewordValues.b);
+			base.Append(CodewordValues.LatchBase256);
 			this.currentEncoding = SymbolEncoding.Base256;
 			this.text = value;
 			this.position = 0;
@@ -907,22 +908,22 @@ public partial class DataMatrix
 			int length = value.Length;
 			if (length < 250)
 			{
-				int codeword = base.a(length, this.dm);
-				base.b(codeword);
+				int codeword = base.Randomise255(length, this.size);
+				base.Append(codeword);
 			}
 			else
 			{
-				int codeword = base.a(length / 250 + 249, this.dm);
-				base.b(codeword);
-				codeword = base.a(length % 250, this.dm);
-				base.b(codeword);
+				int codeword = base.Randomise255(length / 250 + 249, this.size);
+				base.Append(codeword);
+				codeword = base.Randomise255(length % 250, this.size);
+				base.Append(codeword);
 			}
 			while (this.position < this.text.Length)
 			{
 				this.EncodeBase256Char();
 			}
-			this.codewordCount = this.dm;
-			this.h();
+			this.codewordCount = this.size;
+			this.Pad();
 		}
 		public int[] Encode(string value, SymbolEncoding encoding)
 		{
@@ -950,7 +951,7 @@ public partial class DataMatrix
 					this.EncodeAscii(value);
 					break;
 			}
-			return this.dn;
+			return this.codewords;
 		}
 		/// <summary>
 		/// Writes the raw bytes as one Base256 run. 600 bytes give the prefix 251, 100.
@@ -959,27 +960,27 @@ public partial class DataMatrix
 		{
 			int codeword = 0;
 			int length = data.Length;
-			base.b(CodewordValues.b);
+			base.Append(CodewordValues.LatchBase256);
 			if (length < 250)
 			{
-				codeword = base.a(length, this.dm);
-				base.b(codeword);
+				codeword = base.Randomise255(length, this.size);
+				base.Append(codeword);
 			}
 			else
 			{
-				codeword = base.a(length / 250 + 249, this.dm);
-				base.b(codeword);
-				codeword = base.a(length % 250, this.dm);
-				base.b(codeword);
+				codeword = base.Randomise255(length / 250 + 249, this.size);
+				base.Append(codeword);
+				codeword = base.Randomise255(length % 250, this.size);
+				base.Append(codeword);
 			}
 			for (int j = 0; j < length; j++)
 			{
-				codeword = base.a((int)data[j], this.dm);
-				base.b(codeword);
+				codeword = base.Randomise255((int)data[j], this.size);
+				base.Append(codeword);
 			}
-			this.codewordCount = this.dm;
-			this.h();
-			return this.dn;
+			this.codewordCount = this.size;
+			this.Pad();
+			return this.codewords;
 		}
 	}
 }

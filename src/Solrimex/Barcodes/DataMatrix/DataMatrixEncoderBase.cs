@@ -7,38 +7,38 @@ using Solrimex.Barcodes;
 /// </summary>
 internal class DataMatrixEncoderBase
 {
-	protected int dm = 0;
-	protected int[] dn = new int[256];
+	protected int size = 0;
+	protected int[] codewords = new int[256];
 	private DataMatrix.SymbolSize symbolSize = DataMatrix.SymbolSize.Auto;
 
 	/// <summary>
-	/// Appends one codeword, growing dn when it is full.
+	/// Appends one codeword, growing codewords when it is full.
 	/// </summary>
-	protected void b(int value)
+	protected void Append(int value)
 	{
-		if (this.dm == this.dn.Length)
+		if (this.size == this.codewords.Length)
 		{
-			Array.Resize(ref this.dn, this.dn.Length * 2);
+			Array.Resize(ref this.codewords, this.codewords.Length * 2);
 		}
-		this.dn[this.dm] = value;
-		this.dm++;
+		this.codewords[this.size] = value;
+		this.size++;
 	}
 	/// <summary>
 	/// Opens a slot at index by moving the codewords from index on up one.
 	/// </summary>
-	protected void c(int index)
+	protected void OpenSlot(int index)
 	{
-		this.b(0);
-		Array.Copy(this.dn, index, this.dn, index + 1, this.dm - 1 - index);
+		this.Append(0);
+		Array.Copy(this.codewords, index, this.codewords, index + 1, this.size - 1 - index);
 	}
-	protected void gy(int value, int index)
+	protected void SetCodeword(int value, int index)
 	{
-		this.dn[index] = value;
+		this.codewords[index] = value;
 	}
 	/// <summary>
 	/// The 255-state randomising of a Base256 value written at the 0-based position.
 	/// </summary>
-	protected int a(int value, int position)
+	protected int Randomise255(int value, int position)
 	{
 		int randomised = value + (149 * (position + 1)) % 255 + 1;
 		return randomised <= 255 ? randomised : randomised - 256;
@@ -47,35 +47,35 @@ internal class DataMatrixEncoderBase
 	/// The set Size, else the smallest square symbol that holds count data codewords, or the
 	/// largest when none does.
 	/// </summary>
-	protected DataMatrixSymbolInfo a(int count)
+	protected DataMatrixSymbolInfo ChooseSymbol(int count)
 	{
 		if (this.symbolSize != DataMatrix.SymbolSize.Auto)
 		{
 			return DataMatrixSymbolInfo.Sizes[(int)this.symbolSize - 1];
 		}
 		int index = 0;
-		while (index < (int)DataMatrix.SymbolSize.Symbol144x144 - 1 && DataMatrixSymbolInfo.Sizes[index].h < count)
+		while (index < (int)DataMatrix.SymbolSize.Symbol144x144 - 1 && DataMatrixSymbolInfo.Sizes[index].DataCodewords < count)
 		{
 			index++;
 		}
 		return DataMatrixSymbolInfo.Sizes[index];
 	}
 	/// <summary>
-	/// Pads to the data capacity of the symbol for dm, first with 129 and then with the 253-state
-	/// randomised 129, and sizes dn for the data and error correction codewords.
+	/// Pads to the data capacity of the symbol for size, first with 129 and then with the
+	/// 253-state randomised 129, and sizes codewords for the data and error correction codewords.
 	/// </summary>
-	protected void h()
+	protected void Pad()
 	{
-		DataMatrixSymbolInfo info = this.a(this.dm);
-		Array.Resize(ref this.dn, Math.Max(this.dm, info.TotalSize()));
-		if (this.dm < info.h)
+		DataMatrixSymbolInfo info = this.ChooseSymbol(this.size);
+		Array.Resize(ref this.codewords, Math.Max(this.size, info.TotalSize()));
+		if (this.size < info.DataCodewords)
 		{
-			this.b(129);
+			this.Append(129);
 		}
-		while (this.dm < info.h)
+		while (this.size < info.DataCodewords)
 		{
-			int pad = 129 + (149 * (this.dm + 1)) % 253 + 1;
-			this.b(pad <= 254 ? pad : pad - 254);
+			int pad = 129 + (149 * (this.size + 1)) % 253 + 1;
+			this.Append(pad <= 254 ? pad : pad - 254);
 		}
 	}
 	public void SetSymbolSize(DataMatrix.SymbolSize size)
@@ -87,8 +87,8 @@ internal class DataMatrixEncoderBase
 	/// </summary>
 	public DataMatrixSymbolInfo AssessInputData(int count)
 	{
-		DataMatrixSymbolInfo info = this.a(count);
-		if (count > info.h)
+		DataMatrixSymbolInfo info = this.ChooseSymbol(count);
+		if (count > info.DataCodewords)
 		{
 			throw new ArgumentException("The encoded input data is larger than the chosen DataMatrix symbol size holds.");
 		}
@@ -102,21 +102,21 @@ internal class DataMatrixEncoderBase
 internal static class CodewordValues
 {
 	/// <summary>Latch to Base256.</summary>
-	public const int b = 231;
+	public const int LatchBase256 = 231;
 	/// <summary>Upper shift, for characters 128 to 255 in ASCII.</summary>
-	public const int c = 235;
+	public const int UpperShift = 235;
 	/// <summary>Unlatch from C40, Text or X12 to ASCII.</summary>
-	public const int d = 254;
+	public const int Unlatch = 254;
 	/// <summary>Latch to C40.</summary>
-	public const int e = 230;
+	public const int LatchC40 = 230;
 	/// <summary>Latch to Text.</summary>
-	public const int f = 239;
+	public const int LatchText = 239;
 	/// <summary>Latch to X12.</summary>
-	public const int g = 238;
+	public const int LatchX12 = 238;
 	/// <summary>Latch to EDIFACT.</summary>
-	public const int h = 240;
+	public const int LatchEdifact = 240;
 	/// <summary>The EDIFACT unlatch value.</summary>
-	public const int n = 31;
+	public const int EdifactUnlatch = 31;
 	/// <summary>The data capacity of the largest symbol, 144x144.</summary>
 	public const int MaxBufferSize = 1558;
 }

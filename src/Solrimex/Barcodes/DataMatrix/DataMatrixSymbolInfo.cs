@@ -1,25 +1,27 @@
 using Solrimex.Barcodes;
 
 /// <summary>
-/// One ECC 200 symbol size: ek by b modules in all, data regions of c by d modules (e of them),
-/// a mapping matrix of f by g modules, h data and i error correction codewords, split into j
-/// interleaved blocks of k data (or one less) and l error correction codewords.
+/// One ECC 200 symbol size: SymbolDataRows by SymbolDataColumns modules in all, data regions of
+/// DataRegionRows by DataRegionColumns modules (DataRegionCount of them), a mapping matrix of
+/// MatrixRows by MatrixColumns modules, DataCodewords data and ErrorCodewords error correction
+/// codewords, split into BlockCount interleaved blocks of BlockDataCodewords data (or one less)
+/// and BlockErrorCodewords error correction codewords.
 /// </summary>
 internal partial struct DataMatrixSymbolInfo
 {
-	public DataMatrix.SymbolSize ej;
-	public int ek;
-	public int b;
-	public int c;
-	public int d;
-	public int e;
-	public int f;
-	public int g;
-	public int h;
-	public int i;
-	public int j;
-	public int k;
-	public int l;
+	public DataMatrix.SymbolSize Size;
+	public int SymbolDataRows;
+	public int SymbolDataColumns;
+	public int DataRegionRows;
+	public int DataRegionColumns;
+	public int DataRegionCount;
+	public int MatrixRows;
+	public int MatrixColumns;
+	public int DataCodewords;
+	public int ErrorCodewords;
+	public int BlockCount;
+	public int BlockDataCodewords;
+	public int BlockErrorCodewords;
 
 	/// <summary>
 	/// The sizes in the order of DataMatrix.SymbolSize, after Auto.
@@ -57,29 +59,4 @@ internal partial struct DataMatrixSymbolInfo
 		new DataMatrixSymbolInfo(DataMatrix.SymbolSize.Symbol16x36, 16, 36, 14, 16, 2, 14, 32, 32, 24, 1, 32, 24),
 		new DataMatrixSymbolInfo(DataMatrix.SymbolSize.Symbol16x48, 16, 48, 14, 22, 2, 14, 44, 49, 28, 1, 49, 28)
 	};
-
-	public int SymbolDataRows
-	{
-		get { return this.ek; }
-	}
-	public int SymbolDataColumns
-	{
-		get { return this.b; }
-	}
-	public int DataRegionRows
-	{
-		get { return this.c; }
-	}
-	public int DataRegionColumns
-	{
-		get { return this.d; }
-	}
-	public int MatrixRows
-	{
-		get { return this.f; }
-	}
-	public int MatrixColumns
-	{
-		get { return this.g; }
-	}
 }

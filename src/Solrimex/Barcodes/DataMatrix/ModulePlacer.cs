@@ -32,13 +32,14 @@ internal class ModulePlacer
 		return this.exp[(this.log[x] + this.log[y]) % 255];
 	}
 	/// <summary>
-	/// Block j of info.j blocks takes the data codewords j, j + blocks, ... and its info.l error
-	/// correction codewords take the following positions p with p % blocks == j.
+	/// Block j of info.BlockCount blocks takes the data codewords j, j + blocks, ... and its
+	/// info.BlockErrorCodewords error correction codewords take the following positions p with
+	/// p % blocks == j.
 	/// </summary>
 	public void Place(int[] codewords, DataMatrixSymbolInfo info)
 	{
-		int blocks = info.j;
-		int eccCount = info.l;
+		int blocks = info.BlockCount;
+		int eccCount = info.BlockErrorCodewords;
 		// The generator polynomial (x - alpha) ... (x - alpha^eccCount), highest power first.
 		int[] generator = new int[eccCount + 1];
 		generator[0] = 1;
@@ -52,7 +53,7 @@ internal class ModulePlacer
 		for (int block = 0; block < blocks; block++)
 		{
 			int[] remainder = new int[eccCount];
-			for (int index = block; index < info.h; index += blocks)
+			for (int index = block; index < info.DataCodewords; index += blocks)
 			{
 				int feedback = codewords[index] ^ remainder[0];
 				for (int n = 0; n < eccCount - 1; n++)
@@ -61,9 +62,10 @@ internal class ModulePlacer
 				}
 				remainder[eccCount - 1] = this.Multiply(feedback, generator[eccCount]);
 			}
-			// Codeword p belongs to block p % blocks throughout, so when info.h is not a multiple of
-			// blocks (144x144) the error correction of block 0 does not start at info.h.
-			int first = info.h + ((block - info.h) % blocks + blocks) % blocks;
+			// Codeword p belongs to block p % blocks throughout, so when info.DataCodewords is not a
+			// multiple of blocks (144x144) the error correction of block 0 does not start at
+			// info.DataCodewords.
+			int first = info.DataCodewords + ((block - info.DataCodewords) % blocks + blocks) % blocks;
 			for (int n = 0; n < eccCount; n++)
 			{
 				codewords[first + n * blocks] = remainder[n];
