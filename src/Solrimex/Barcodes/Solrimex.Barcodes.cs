@@ -595,16 +595,16 @@ namespace Solrimex.Barcodes
         /// Same fitting rule as the one applied while drawing: the smaller module size across and
         /// down, unless ModuleSize was set.
         /// </summary>
-        private void CalcLayout(Rectangle rect, DataMatrixSymbolInfo Encoder)
+        private void CalcLayout(Rectangle rect, DataMatrixSymbolInfo info)
         { 
-            _rows     = Encoder.SymbolDataRows;
-            _columns  = Encoder.SymbolDataColumns;
+            _rows     = info.SymbolDataRows;
+            _columns  = info.SymbolDataColumns;
             if (!_hasModuleSize) 
             { 
                 // The smaller of the two quotients is used, so the symbol fits both dimensions. A
                 // rect narrower than SymbolDataColumns pixels gives 0.
-                int h = rect.Width/Encoder.SymbolDataColumns;
-                int v = rect.Height/Encoder.SymbolDataRows;
+                int h = rect.Width/info.SymbolDataColumns;
+                int v = rect.Height/info.SymbolDataRows;
                 _moduleSize = h > v ? v : h;        
             }
         }
@@ -636,12 +636,12 @@ namespace Solrimex.Barcodes
                 { 
 					throw new System.ArgumentException("The encoded input data is larger than the maximum allowed for a single DataMatrix symbol.");
                 }
-                info = ((DataMatrixEncoderBase)Encoder).AssessInputData(buffSize);
+                info = Encoder.AssessInputData(buffSize);
             }
             finally
             {
                 if (Encoder != null)
-                    ((IDisposable)Encoder).Dispose();
+                    Encoder.Dispose();
             }
 
             ModulePlacer placer = new ModulePlacer();
@@ -668,7 +668,7 @@ namespace Solrimex.Barcodes
 			DataMatrixEncoder Encoder = new DataMatrixEncoder();
 			try
 			{
-				((DataMatrixEncoderBase)Encoder).SetSymbolSize(_size);
+				Encoder.SetSymbolSize(_size);
 				Matrix = Encoder.Encode(text, _encoding);
 
 				buffSize = Encoder.CodewordCount();
@@ -676,12 +676,12 @@ namespace Solrimex.Barcodes
 				{ 
 					throw new System.ArgumentException("The encoded input data is larger than the maximum allowed for a single DataMatrix symbol.");
 				}
-				info = ((DataMatrixEncoderBase)Encoder).AssessInputData(buffSize);
+				info = Encoder.AssessInputData(buffSize);
 			}
 			finally
 			{
 				if (Encoder != null)
-					((IDisposable)Encoder).Dispose();
+					Encoder.Dispose();
 			}
 
 			ModulePlacer placer = new ModulePlacer();
@@ -695,16 +695,16 @@ namespace Solrimex.Barcodes
             // The state is saved before AlterTransform changes the transform, so g.Restore removes
             // the rotation before the caller sees g again.
             GraphicsState state = g.Save(); 
-            using (Brush backBrush = new SolidBrush(_foreColor))
+            using (Brush foreBrush = new SolidBrush(_foreColor))
             {
-                using (Brush foreBrush = new SolidBrush(_backColor))
+                using (Brush backBrush = new SolidBrush(_backColor))
                 {
-                    // Index 0 paints _backColor and index 1 paints _foreColor, because of how the
-                    // two brushes above are constructed. A set bit therefore draws ForeColor.
-                    Brush[] Brushes = {foreBrush, backBrush};
+                    // Index 0 paints _backColor and index 1 paints _foreColor, so a set bit draws
+                    // ForeColor.
+                    Brush[] Brushes = {backBrush, foreBrush};
 
                     Rectangle Actual    = AlterTransform(rect, g);
-                    g.FillRectangle(foreBrush, Actual);
+                    g.FillRectangle(backBrush, Actual);
                     
                     SymbolMatrixBuilder m = new SymbolMatrixBuilder();
                     int[,] draw_mat = m.Build(info.MatrixRows, info.MatrixColumns);
@@ -749,11 +749,10 @@ namespace Solrimex.Barcodes
                         int v = Actual.Height/info.SymbolDataRows;
                         _moduleSize = h > v ? v : h;                
                     }
-                    // Despite the names, y holds the left edge and x the top edge of the centred
-                    // symbol. For example, Actual.Width 100 with 10 modules of 8 gives a left
-                    // offset of (100 - 80) / 2 = 10.
-                    int y = Actual.X + (Actual.Width  - _moduleSize * info.SymbolDataColumns)/2; 
-                    int x = Actual.Y + (Actual.Height - _moduleSize * info.SymbolDataRows)   /2;
+                    // left and top are the edges of the centred symbol. For example, Actual.Width
+                    // 100 with 10 modules of 8 gives a left offset of (100 - 80) / 2 = 10.
+                    int left = Actual.X + (Actual.Width  - _moduleSize * info.SymbolDataColumns)/2; 
+                    int top  = Actual.Y + (Actual.Height - _moduleSize * info.SymbolDataRows)   /2;
 
                     for(int vert = 0; vert < RegionVertCnt; vert++)
                     {
@@ -763,9 +762,9 @@ namespace Solrimex.Barcodes
                             // starting with ForeColor, the left column is solid ForeColor, the
                             // right column alternates by row, and the bottom row is solid
                             // ForeColor.
-                            int Y = x + vert*(info.DataRegionColumns+2)*_moduleSize;
-                            int _X = y + horz*(info.DataRegionColumns+2)*_moduleSize;
-                            int X = _X;
+                            int Y = top + vert*(info.DataRegionColumns+2)*_moduleSize;
+                            int regionX = left + horz*(info.DataRegionColumns+2)*_moduleSize;
+                            int X = regionX;
                             for(int i = 0; i < info.DataRegionColumns + 2; i++)
                             {
                                 g.FillRectangle(Brushes[(i+1)%2], X, Y, _moduleSize, _moduleSize);
@@ -774,7 +773,7 @@ namespace Solrimex.Barcodes
                             Y += _moduleSize;
                             for(int i = 0; i < info.DataRegionRows; i++)
                             {
-                                X = _X;
+                                X = regionX;
                                 g.FillRectangle(Brushes[1], X, Y, _moduleSize, _moduleSize);
                                 X += _moduleSize;
                                 for(int j = 0; j < info.DataRegionColumns; j++)
@@ -788,24 +787,24 @@ namespace Solrimex.Barcodes
                                 g.FillRectangle(Brushes[(i+1)%2], X, Y, _moduleSize, _moduleSize);
                                 Y += _moduleSize;
                             }
-                            X = _X;
+                            X = regionX;
                             g.FillRectangle(Brushes[1], X, Y, _moduleSize * (info.DataRegionColumns+2), _moduleSize);
                         }
                     }
                     if(_orientation != SymbolOrientation.Horizontal)
                     {
                         // In vertical mode the drawing happened in rotated coordinates starting at
-                        // 0,0, with x measured from rect's right edge. The bounds therefore add
-                        // rect's offset, count x back from that edge and swap width and height.
-                        _bounds.Y      = y + rect.Y;
-                        _bounds.X      = rect.X + rect.Width - x - _rows * _moduleSize;
+                        // 0,0, with top measured from rect's right edge. The bounds therefore add
+                        // rect's offset, count top back from that edge and swap width and height.
+                        _bounds.Y      = left + rect.Y;
+                        _bounds.X      = rect.X + rect.Width - top - _rows * _moduleSize;
                         _bounds.Width  = _rows    * _moduleSize;
                         _bounds.Height = _columns * _moduleSize;
                     }
                     else 
                     {
-                        _bounds.Y      = x;
-                        _bounds.X      = y;
+                        _bounds.Y      = top;
+                        _bounds.X      = left;
                         _bounds.Width  = _columns * _moduleSize;
                         _bounds.Height = _rows    * _moduleSize;
                     }

@@ -478,7 +478,7 @@ public partial class DataMatrix
 		}
 		private void EncodeBase256Char()
 		{
-			int codeword = base.Randomise255((int)this.text[this.position], this.size);
+			int codeword = base.Randomise255(this.text[this.position], this.size);
 			base.Append(codeword);
 			this.position++;
 			this.base256Count++;
@@ -498,13 +498,13 @@ public partial class DataMatrix
 			// CodewordValues.UpperShift and then value - 127. Anything above 255 throws.
 			if (ch >= '\0' && ch <= '\u007f')
 			{
-				base.Append((int)(ch + '\u0001'));
+				base.Append(ch + '\u0001');
 				return;
 			}
 			if (ch >= '\u0080' && ch <= 'ÿ')
 			{
 				base.Append(CodewordValues.UpperShift);
-				base.Append((int)(ch - '\u0080' + '\u0001'));
+				base.Append(ch - '\u0080' + '\u0001');
 				return;
 			}
 			throw new ArgumentException("Invalid Character for ASCII Encodation.");
@@ -975,7 +975,7 @@ public partial class DataMatrix
 			}
 			for (int j = 0; j < length; j++)
 			{
-				codeword = base.Randomise255((int)data[j], this.size);
+				codeword = base.Randomise255(data[j], this.size);
 				base.Append(codeword);
 			}
 			this.codewordCount = this.size;
