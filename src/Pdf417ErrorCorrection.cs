@@ -1,6 +1,6 @@
 /// <summary>
 /// PDF417 error correction sizes and the Reed-Solomon generator polynomial over GF(929) that
-/// Pdf417.Encode_Message divides by.
+/// Pdf417.WriteErrorCorrection divides by.
 /// </summary>
 internal static class Pdf417ErrorCorrection
 {
@@ -37,8 +37,8 @@ internal static class Pdf417ErrorCorrection
 
   /// <summary>
   /// The coefficients of (x - 3)(x - 3^2)...(x - 3^k), k = CodewordCount(level), modulo 929,
-  /// highest degree first and without the leading 1, the order Encode_Message reads them. Level 0
-  /// gives x^2 - 12x + 27, so {917, 27}.
+  /// highest degree first and without the leading 1, the order WriteErrorCorrection reads them.
+  /// Level 0 gives x^2 - 12x + 27, so {917, 27}.
   /// </summary>
   public static int[] Coefficients(
   int level)

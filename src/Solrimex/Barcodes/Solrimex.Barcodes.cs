@@ -924,8 +924,8 @@ namespace Solrimex.Barcodes
         /// <summary>
         /// Written into every unused data cell of the grid.
         /// </summary>
-        private static readonly int latch_char  = 900;
-        private static readonly int psf = 17;
+        private static readonly int padCodeword = 900;
+        private static readonly int codewordWidth = 17;
         private static readonly int startWidth = 17;
         private static readonly int stopWidth = 18;
         private static readonly int truncatedStopWidth = 1;
@@ -1158,7 +1158,7 @@ namespace Solrimex.Barcodes
             {
                 throw new ArgumentException("Rows must be in the range 3-90.");
             }
-            if(_rows * _columns > 925)
+            if(_rows * _columns > MaxSymbolCells)
             {
                 throw new ArgumentException("The product Rows*Column cannot exceed 925.");
             }
@@ -1175,53 +1175,53 @@ namespace Solrimex.Barcodes
 
         /// <summary>
         /// Picks the left row indicator. The cluster cycles 0, 3, 6 every three rows, and the base
-        /// rises by 30 every three rows. As called from Render, i is the row count and j the column
-        /// count. For example, row 4 with 10 rows at level 2 gives cluster 3 and 30 + 6 + 0 = 36.
+        /// rises by 30 every three rows. For example, row 4 with 10 rows at level 2 gives cluster 3
+        /// and 30 + 6 + 0 = 36.
         /// </summary>
-        private int EncodeClusters(int codeWord, int i, int j)
+        private int LeftRowIndicator(int row, int rows, int columns)
         {
-            int cluster = codeWord%3 * 3;
-            int   val   = 30*(codeWord/3);
+            int cluster = row%3 * 3;
+            int   val   = 30*(row/3);
             switch(cluster) 
             {
                 case 0:
-                    val += (i - 1)/3;
+                    val += (rows - 1)/3;
                     break;
 
                 case 3:
-                    val += _eccLevel*3 + ((i - 1) % 3);
+                    val += _eccLevel*3 + ((rows - 1) % 3);
                     break;
 
                 case 6:
-                    val += j - 1;
+                    val += columns - 1;
                     break;
             }
-            return Pdf417Codewords.Lookup(codeWord, val);
+            return Pdf417Codewords.Lookup(row, val);
         }
 
         /// <summary>
         /// The right row indicator uses the same three values as the left one, rotated one cluster
         /// along.
         /// </summary>
-        private int DecodeClusters(int codeWord, int i, int j)
+        private int RightRowIndicator(int row, int rows, int columns)
         {
-            int  cluster = codeWord%3 * 3;
-            int    val   = 30*(codeWord/3);
+            int  cluster = row%3 * 3;
+            int    val   = 30*(row/3);
             switch(cluster) 
             {
                 case 0:
-                    val += j - 1;
+                    val += columns - 1;
                     break;
 
                 case 3:
-                    val += (i - 1)/3;
+                    val += (rows - 1)/3;
                     break;
 
                 case 6:
-                    val += _eccLevel*3 + ((i - 1) % 3);
+                    val += _eccLevel*3 + ((rows - 1) % 3);
                     break;
             }
-            return Pdf417Codewords.Lookup(codeWord, val);
+            return Pdf417Codewords.Lookup(row, val);
         }
 
 
@@ -1270,13 +1270,12 @@ namespace Solrimex.Barcodes
 			if(bytes.Length == 0)
 				return;
 
-			Pdf417ByteEncoder e = new Pdf417ByteEncoder();
-			int[] d = e.Encode(bytes);
-			e = null;
+			Pdf417ByteEncoder encoder = new Pdf417ByteEncoder();
+			int[] codeWords = encoder.Encode(bytes);
 			// The row drawing, AlterTransform and Draw all read this field. It keeps the last
 			// Graphics after the call returns.
 			this.g = g;
-			Render(d, rect);
+			Render(codeWords, rect);
 		}
 
         /// <summary>
@@ -1314,15 +1313,13 @@ namespace Solrimex.Barcodes
 			int[] codeWords;
 			if (!digits) 
 			{
-				Pdf417TextEncoder e = new Pdf417TextEncoder();
-				codeWords = e.Encode(text);
-				e = null;
+				Pdf417TextEncoder encoder = new Pdf417TextEncoder();
+				codeWords = encoder.Encode(text);
 			}
 			else
 			{
-				Pdf417TextCompactor NI = new Pdf417TextCompactor();
-				codeWords = NI.Compact(text);
-				NI = null;
+				Pdf417TextCompactor compactor = new Pdf417TextCompactor();
+				codeWords = compactor.Compact(text);
 			}
 			this.g  = g;
 			Render(codeWords, rect);
@@ -1374,10 +1371,10 @@ namespace Solrimex.Barcodes
             // and the stop pattern, with a right indicator added when not truncated. For example,
             // 4 columns gives 17 + 85 + 18 + 17 = 137 modules, or 17 + 85 + 1 = 103 when
             // truncated.
-            cols = startWidth + (_columns+1)*psf + stopModules;
+            cols = startWidth + (_columns+1)*codewordWidth + stopModules;
             if(!_truncated)
             {
-                cols += psf;
+                cols += codewordWidth;
             }
 
             if(_symbolLayout == SymbolLayout.Auto && !_moduleWidthSpecified)
@@ -1403,7 +1400,7 @@ namespace Solrimex.Barcodes
                 throw;
             }
 
-            // Unused cells of the rows * columns grid are filled with latch_char. codeWords[0]
+            // Unused cells of the rows * columns grid are filled with padCodeword. codeWords[0]
             // counts itself, the message and the padding, but not the correction codewords. For
             // example, 10 message codewords in a 5 x 4 grid with size 19 give padding 1 and
             // codeWords[0] = 12.
@@ -1413,27 +1410,27 @@ namespace Solrimex.Barcodes
             System.Array.Copy(Message, 0, codeWords, 1, Message.Length);
             for(int p = 0; p < padding; p++)
             {
-                codeWords[p + 1 + Message.Length] = latch_char;
+                codeWords[p + 1 + Message.Length] = padCodeword;
             }
 
-            Encode_Message(codeWords, _eccLevel);
+            WriteErrorCorrection(codeWords, _eccLevel);
 
-            // rowby is the top edge and color the left edge of the symbol, centred in Actual.
-            // rowby advances by one module height per drawn row.
-            int rowby = Actual.Top + (Actual.Height - _rows * _moduleHeight)/2; 
-            int color = Actual.Left + (Actual.Width  - cols * _moduleWidth)/2;
+            // y is the top edge and left the left edge of the symbol, centred in Actual. y
+            // advances by one module height per drawn row.
+            int y    = Actual.Top + (Actual.Height - _rows * _moduleHeight)/2; 
+            int left = Actual.Left + (Actual.Width  - cols * _moduleWidth)/2;
 
             if(_symbolOrientation != SymbolOrientation.Horizontal)
             {
-                _bounds.Y = color + rect.Y;
-                _bounds.X = rect.X + rect.Width - rowby - _rows * _moduleHeight;
+                _bounds.Y = left + rect.Y;
+                _bounds.X = rect.X + rect.Width - y - _rows * _moduleHeight;
                 _bounds.Width  = _rows * _moduleHeight;
                 _bounds.Height = cols * _moduleWidth;
             }
             else 
             {          
-                _bounds.Y = rowby;
-                _bounds.X = color;
+                _bounds.Y = y;
+                _bounds.X = left;
                 _bounds.Width  = cols   * _moduleWidth;
                 _bounds.Height = _rows * _moduleHeight;
             }
@@ -1446,19 +1443,19 @@ namespace Solrimex.Barcodes
 						// Every pattern is drawn in row i's cluster.
 						for(int i = 0; i < _rows; i++) 
 						{
-							int n = color;
-							Draw(ref n, rowby, begin, foreBrush, backBrush);
-							Draw(ref n, rowby, EncodeClusters(i,_rows,_columns), foreBrush, backBrush);
+							int x = left;
+							Draw(ref x, y, begin, foreBrush, backBrush);
+							Draw(ref x, y, LeftRowIndicator(i,_rows,_columns), foreBrush, backBrush);
 							for(int j = 0; j < _columns; j++) 
 							{
-								Draw(ref n, rowby, Pdf417Codewords.Lookup(i, codeWords[i*_columns + j]), foreBrush, backBrush);
+								Draw(ref x, y, Pdf417Codewords.Lookup(i, codeWords[i*_columns + j]), foreBrush, backBrush);
 							}
 							if(!_truncated) 
 							{
-								Draw(ref n, rowby, DecodeClusters(i,_rows,_columns), foreBrush, backBrush);
+								Draw(ref x, y, RightRowIndicator(i,_rows,_columns), foreBrush, backBrush);
 							}
-							Draw(ref n, rowby, stopPattern, foreBrush, backBrush);
-							rowby += _moduleHeight;
+							Draw(ref x, y, stopPattern, foreBrush, backBrush);
+							y += _moduleHeight;
 						}
 					}
 				}
@@ -1497,7 +1494,7 @@ namespace Solrimex.Barcodes
             {
                 rows = rows + 1;
             }
-            while(cols > 1 && (rows*cols > 925 || rows*cols < codeWords))
+            while(cols > 1 && (rows*cols > MaxSymbolCells || rows*cols < codeWords))
             {
                 cols = cols - 1;
                 rows = codeWords/cols;
@@ -1509,14 +1506,13 @@ namespace Solrimex.Barcodes
         /// Msg[0..n) is fed in, where n = Msg[0]. The result is written to Msg starting at index n,
         /// so Msg must have at least Coefficients(eccLevel).Length free slots after n.
         /// </summary>
-        private void Encode_Message(int[] Msg, int eccLevel) 
+        private void WriteErrorCorrection(int[] Msg, int eccLevel) 
         {
-            int[] CodeWords   = Pdf417ErrorCorrection.Coefficients(eccLevel);
-            int[] Ecc = new int[CodeWords.Length];
+            int[] coefficients = Pdf417ErrorCorrection.Coefficients(eccLevel);
+            int[] Ecc = new int[coefficients.Length];
 
             int t;
-            int tot = 0;
-            int a   = 0;
+            int feedback = 0;
             int i   = 0;
             int n   = Msg[0];
             while(i < n)
@@ -1524,18 +1520,16 @@ namespace Solrimex.Barcodes
                 // Ecc works as a shift register. Subtraction is done as 929 - t so every entry
                 // stays in 0..928. With coefficients below 929, products stay under 929*929 and
                 // fit in an int.
-                tot = ((Msg[i] + Ecc[0])%929);
+                feedback = ((Msg[i] + Ecc[0])%929);
                 int j = 0;
                 while(j < Ecc.Length-1) 
                 {
-                    t = (tot*CodeWords[j])%929;
-                    a = (929 - t);
-                    Ecc[j] = ( Ecc[j+1] + a)%929;
+                    t = (feedback*coefficients[j])%929;
+                    Ecc[j] = ( Ecc[j+1] + 929 - t)%929;
                     j++;
                 }
-                t = tot*CodeWords[CodeWords.Length-1]%929;
-                a = (929 - t);
-                Ecc[Ecc.Length-1] = a%929;
+                t = feedback*coefficients[coefficients.Length-1]%929;
+                Ecc[Ecc.Length-1] = (929 - t)%929;
                 i++;
             }
             // Each nonzero entry is negated modulo 929. Zero has no complement and stays 0.
@@ -1552,9 +1546,9 @@ namespace Solrimex.Barcodes
         private void Draw(ref int x, int y, int val, Brush fore, Brush back)
         {
             // BitArray built from an int puts its least significant bit at index 0. The pattern is
-            // therefore read from bit psf (17) downward.
+            // therefore read from bit codewordWidth (17) downward.
             System.Collections.BitArray f = new System.Collections.BitArray( new int[]{val} );
-            int i = psf;
+            int i = codewordWidth;
             // Leading zeros above the highest set bit are skipped, so each pattern draws only as
             // many modules as its significant bits. For example, truncatedStop (1) draws a single
             // foreground module. A val with no set bit at or below 17 drives i below 0, and
