@@ -1015,7 +1015,7 @@ internal class Code128Barcode : BinaryBarRenderer
     switch (style)
     {
       case BarcodeStyle.Code128A:
-        bars.Append("11010000100");
+        bars.Append(StartCodeA);
         // The start symbol counts with weight 1, so its value 103 is added unmultiplied.
         checksum = 103;
         int indexA = 0;
@@ -1029,7 +1029,7 @@ internal class Code128Barcode : BinaryBarRenderer
         }
         break;
       case BarcodeStyle.Code128B:
-        bars.Append("11010010000");
+        bars.Append(StartCodeB);
         checksum = 104;
         int indexB = 0;
         while (indexB < text.Length)
@@ -1041,7 +1041,7 @@ internal class Code128Barcode : BinaryBarRenderer
         }
         break;
       case BarcodeStyle.Code128C:
-        bars.Append("11010011100");
+        bars.Append(StartCodeC);
         checksum = 105;
         string digits = text;
         // Set C needs whole pairs. An odd-length input is padded in front, so "123" becomes "0123"
@@ -1085,7 +1085,7 @@ internal class Code128Barcode : BinaryBarRenderer
     bars.Append(GetPattern(checksum));
     // The stop pattern must come after the check symbol; a scanner verifies the check symbol
     // against the data before it.
-    bars.Append("1100011101011");
+    bars.Append(StopPattern);
     // For Left and Up the whole module string is returned last-to-first, so the stop pattern comes
     // first. Direction is applied here rather than by the caller.
     if (!IsNegativeOrientation())
