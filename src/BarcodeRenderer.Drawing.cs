@@ -71,7 +71,7 @@ internal abstract partial class BarcodeRenderer
     for (int index = 0; index < bars.Length; index++)
     {
       float barWidth = this.GetElementWidth(bars[index]) * this.ScaleFactor;
-      this.Graphics.FillRectangle(this.GetBrush(bars[index], index), x, (float)area.Y, barWidth, (float)area.Height);
+      this.Graphics.FillRectangle(this.GetBrush(bars[index], index), x, area.Y, barWidth, area.Height);
       x += barWidth;
     }
     if (this.ShowText)

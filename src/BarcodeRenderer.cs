@@ -43,12 +43,8 @@ internal abstract partial class BarcodeRenderer
   {
     StringBuilder result = new StringBuilder(source.Length);
     int index = source.Length - 1;
-    while (true)
+    while (index >= 0)
     {
-      if (index < 0)
-      {
-        break;
-      }
       result.Append(source[index]);
       index--;
     }
@@ -59,12 +55,8 @@ internal abstract partial class BarcodeRenderer
   {
     StringBuilder result = new StringBuilder(source.Length);
     int index = source.Length - 1;
-    while (true)
+    while (index >= 0)
     {
-      if (index < 0)
-      {
-        break;
-      }
       result.Append(source[index]);
       index--;
     }
@@ -116,19 +108,19 @@ internal abstract partial class BarcodeRenderer
     switch (this.Orientation)
     {
       case BarcodeOrientation.Down:
-        graphics.TranslateTransform((float)(this.Bounds.X + this.Bounds.Width), (float)this.Bounds.Y);
+        graphics.TranslateTransform(this.Bounds.X + this.Bounds.Width, this.Bounds.Y);
         graphics.RotateTransform(90f);
         break;
       case BarcodeOrientation.Left:
-        graphics.TranslateTransform((float)(this.Bounds.X + this.Bounds.Width), (float)(this.Bounds.Y + this.Bounds.Height));
+        graphics.TranslateTransform(this.Bounds.X + this.Bounds.Width, this.Bounds.Y + this.Bounds.Height);
         graphics.RotateTransform(180f);
         break;
       case BarcodeOrientation.Up:
-        graphics.TranslateTransform((float)this.Bounds.X, (float)(this.Bounds.Y + this.Bounds.Height));
+        graphics.TranslateTransform(this.Bounds.X, this.Bounds.Y + this.Bounds.Height);
         graphics.RotateTransform(270f);
         break;
       case BarcodeOrientation.Right:
-        graphics.TranslateTransform((float)this.Bounds.X, (float)this.Bounds.Y);
+        graphics.TranslateTransform(this.Bounds.X, this.Bounds.Y);
         break;
     }
   }
@@ -207,9 +199,8 @@ internal abstract partial class BarcodeRenderer
     {
       SizeF size = this.Graphics.MeasureString(text, this.Font);
       this.EnlargeSize(ref size);
-      Rectangle textArea;
-      textArea = new Rectangle();
-      textArea.X = area.X + (int)((float)(area.Width - size.Width) / 2f);
+      Rectangle textArea = new Rectangle();
+      textArea.X = area.X + (int)((area.Width - size.Width) / 2f);
       textArea.Y = area.Y + area.Height - (int)size.Height;
       textArea.Width = (int)size.Width;
       textArea.Height = (int)size.Height;

@@ -400,7 +400,6 @@ internal class EanUpcEncoder : BinaryBarRenderer {
   
   // 11 digit UPC-A code compressed to a 6 digit UPC-E code, the check digit is computed from the UPC-A code
   private string ConvertUpcAToUpcE(string digits, out string text) {
-    int product;
     // The check digit comes from the full 11-digit UPC-A number, not from the six compressed
     // digits. It then picks the parity pattern in EncodeUpcE and is never drawn as bars of its
     // own.
@@ -410,7 +409,7 @@ internal class EanUpcEncoder : BinaryBarRenderer {
     // Both parts are five validated digits, so the value stays within 0 to 99999.
     int manufacturer = System.Convert.ToInt32(manufacturerText, null);
     string productText = digits.Substring(6, 5);
-    product = System.Convert.ToInt32(productText, null);
+    int product = System.Convert.ToInt32(productText, null);
     System.Text.StringBuilder compressed = new System.Text.StringBuilder();
     // Rules are tried in this order, and the first match wins. Manufacturer 12000 with product 345
     // gives "12" + "345" + "0" = 123450. Manufacturer 12000 with product 45 matches both this rule

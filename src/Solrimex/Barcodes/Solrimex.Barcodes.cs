@@ -291,12 +291,12 @@ namespace Solrimex.Barcodes
 		/// <summary>
 		/// Returns the appropriate class for a given Barcode Style
 		/// </summary>
-		private BarcodeRenderer BarcodeWriterFactory(BarcodeStyle barcode) 
+		private BarcodeRenderer BarcodeWriterFactory(BarcodeStyle style) 
 		{
 			
 			// Variants within a family share one renderer. The style passed to Encode selects the
 			// variant.
-			switch (barcode) 
+			switch (style) 
 			{
 				case BarcodeStyle.Code128A:
 				case BarcodeStyle.Code128B:
