@@ -1,63 +1,501 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace Solrimex.Barcodes
 {
-    public partial class DataMatrix
+	#region DataMatrix Class
+
+    /// <summary>
+    /// Generates Data Matrix 2d barcodes
+    /// </summary>
+    [LicenseProvider(typeof(BarcodeLicenseProvider))]
+    public partial class DataMatrix : MarshalByRefObject, IDisposable
     {
+
+        #region Enumerations
+
         /// <summary>
-        /// ECC 200 symbol size, rows by columns
+        /// Starting orientation
         /// </summary>
-        public enum SymbolSize
+        public enum SymbolOrientation
         {
             /// <summary>
-            /// The smallest square symbol that holds the data
+            /// Horizontal orientation
             /// </summary>
-            Auto,
-            Symbol10x10,
-            Symbol12x12,
-            Symbol14x14,
-            Symbol16x16,
-            Symbol18x18,
-            Symbol20x20,
-            Symbol22x22,
-            Symbol24x24,
-            Symbol26x26,
-            Symbol32x32,
-            Symbol36x36,
-            Symbol40x40,
-            Symbol44x44,
-            Symbol48x48,
-            Symbol52x52,
-            Symbol64x64,
-            Symbol72x72,
-            Symbol80x80,
-            Symbol88x88,
-            Symbol96x96,
-            Symbol104x104,
-            Symbol120x120,
-            Symbol132x132,
-            Symbol144x144,
-            Symbol8x18,
-            Symbol8x32,
-            Symbol12x26,
-            Symbol12x36,
-            Symbol16x36,
-            Symbol16x48
-        }
+            Horizontal,
 
-        private SymbolSize _size;
+            /// <summary>
+            /// Vertical orentation
+            /// </summary>
+            Vertical
+        }
 
         /// <summary>
-        /// Initializes a new instance of the DataMatrix class.
+        /// Default data encoding
         /// </summary>
-        public DataMatrix()
+        public enum SymbolEncoding
         {
-            _license = LicenseManager.Validate(typeof(DataMatrix), this);
+            /// <summary>
+            /// Automatic encoding
+            /// </summary>
+            Auto,
 
-            _foreColor = Color.Black;
-            _backColor = Color.White;
+            /// <summary>
+            /// ASCII encoding
+            /// </summary>
+            ASCII,
+
+            /// <summary>
+            /// C40 encoding
+            /// </summary>
+            C40,
+
+            /// <summary>
+            /// Text encoding
+            /// </summary>
+            Text,
+
+            /// <summary>
+            /// ANSI X12 encoding
+            /// </summary>
+            X12,
+
+            /// <summary>
+            /// UN/EDIFACT encoding
+            /// </summary>
+            EDIFACT,
+
+            /// <summary>
+            /// ASCII Base256 encoding set
+            /// </summary>
+            Base256
         }
-    }
+
+        #endregion
+
+
+        #region Fields
+
+        private SymbolOrientation _orientation;
+        private SymbolEncoding    _encoding;
+
+        private Rectangle _bounds;
+        private int		  _rows;
+        private int       _columns;
+        private int       _moduleSize;
+        private bool      _hasModuleSize;
+
+        private License   _license;
+        private bool      _disposed;
+
+        private Color     _backColor;
+        private Color     _foreColor;
+        #endregion
+
+
+        #region Properties
+
+        /// <summary>
+        /// Gets the bounding rectangle with which the barcode was rendered in <see cref="Render"/> method.
+        /// </summary>
+        public Rectangle Bounds 
+        {
+            get 
+            {
+                return _bounds;
+            }
+        }
+
+        /// <summary>
+        /// Gets starting orentation of the data matrix symbol
+        /// </summary>
+        public SymbolOrientation Orientation 
+        {
+            get 
+            {
+                return _orientation;
+            }
+            set
+            {
+                _orientation = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets forecolor of the symbol
+        /// </summary>
+        public Color ForeColor 
+        {
+            get 
+            {
+                return _foreColor;
+            }
+            set 
+            {
+                _foreColor = value;	
+            }
+        }
+
+        /// <summary>
+        /// Gets backcolor of the symbol
+        /// </summary>
+        public Color BackColor 
+        {
+            get 
+            {
+                return _backColor;
+            }
+            set 
+            {
+                _backColor = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets encoding scheme of the symbol
+        /// </summary>
+        public SymbolEncoding Encoding 
+        {
+            get 
+            {
+                return _encoding;
+            }
+            set 
+            {
+                _encoding = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets number of rows generated by the call to <see cref="Render"/>
+        /// </summary>
+        public int Rows 
+        {
+            get 
+            {
+                return _rows;
+            }
+        }
+
+        /// <summary>
+        /// Gets number of columns in the symbol
+        /// </summary>
+        public int Columns 
+        {
+            get 
+            {
+                return _columns;
+            }
+        }
+
+        /// <summary>
+        /// Gets/Sets the size of the output symbol
+        /// </summary>
+        public SymbolSize Size 
+        {
+            get 
+            {
+                return _size;
+            }
+            set 
+            {
+                _size = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets/Sets module size
+        /// </summary>
+        public int ModuleSize 
+        {
+            get 
+            {
+                return _moduleSize;
+            }
+            set 
+            {
+                // From now on Render keeps this size instead of fitting the symbol to the
+                // rectangle.
+                _hasModuleSize = true;
+                _moduleSize = value;
+            }
+        }
+
+        #endregion
+
+		#region Render methods
+		
+        /// <summary>
+        /// Same fitting rule as the one applied while drawing: the smaller module size across and
+        /// down, unless ModuleSize was set.
+        /// </summary>
+        private void CalcLayout(Rectangle rect, DataMatrixSymbolInfo info)
+        { 
+            _rows     = info.SymbolDataRows;
+            _columns  = info.SymbolDataColumns;
+            if (!_hasModuleSize) 
+            { 
+                // The smaller of the two quotients is used, so the symbol fits both dimensions. A
+                // rect narrower than SymbolDataColumns pixels gives 0.
+                int h = rect.Width/info.SymbolDataColumns;
+                int v = rect.Height/info.SymbolDataRows;
+                _moduleSize = h > v ? v : h;        
+            }
+        }
+
+        /// <summary>
+        /// Renders the data matrix barcode
+        /// </summary>
+        /// <param name="buffer">The byte array representing the string/byte[] to be encoded</param>
+        /// <param name="g">The graphics object</param>
+        /// <param name="rect">The rectangle in which to render the barcode</param>
+        public void Render(byte[] buffer, System.Drawing.Graphics g, System.Drawing.Rectangle rect) 
+        {
+			if (_disposed)
+				throw new System.ObjectDisposedException(this.ToString(), "Instance already disposed");
+
+            int buffSize = 0; 
+            int[] Matrix = null;
+            DataMatrixSymbolInfo info;
+            DataMatrixEncoder Encoder = new DataMatrixEncoder();
+            try
+            {
+                // Matrix and info are used after the try, so an exception here always leaves
+                // before placement. The encoder is disposed on both paths.
+                Matrix = Encoder.EncodeBytes(buffer);
+                buffSize = Encoder.CodewordCount();
+                // The codeword count is only known after encoding, so the limit can only be
+                // checked at this point.
+                if(buffSize > CodewordValues.MaxBufferSize) 
+                { 
+					throw new System.ArgumentException("The encoded input data is larger than the maximum allowed for a single DataMatrix symbol.");
+                }
+                info = Encoder.AssessInputData(buffSize);
+            }
+            finally
+            {
+                if (Encoder != null)
+                    Encoder.Dispose();
+            }
+
+            ModulePlacer placer = new ModulePlacer();
+            placer.Place(Matrix, info);
+            Render(Matrix, info, g, rect);
+        }
+
+        /// <summary>
+        /// Renders the data matrix barcode
+        /// </summary>
+        /// <param name="text">The string to be encoded</param>
+        /// <param name="g">The graphics object</param>
+        /// <param name="rect">The rectangle in which to render the barcode</param>
+        public void Render(string text, Graphics g, Rectangle rect) 
+        {
+            int[] Matrix = null;
+
+			if (_disposed)
+				throw new System.ObjectDisposedException(this.ToString(), "Instance already disposed");
+           
+            int buffSize = 0; 
+            DataMatrixSymbolInfo info;
+
+			DataMatrixEncoder Encoder = new DataMatrixEncoder();
+			try
+			{
+				Encoder.SetSymbolSize(_size);
+				Matrix = Encoder.Encode(text, _encoding);
+
+				buffSize = Encoder.CodewordCount();
+				if(buffSize > CodewordValues.MaxBufferSize) 
+				{ 
+					throw new System.ArgumentException("The encoded input data is larger than the maximum allowed for a single DataMatrix symbol.");
+				}
+				info = Encoder.AssessInputData(buffSize);
+			}
+			finally
+			{
+				if (Encoder != null)
+					Encoder.Dispose();
+			}
+
+			ModulePlacer placer = new ModulePlacer();
+            placer.Place(Matrix, info);
+
+			Render(Matrix, info, g, rect);
+		}
+
+		private void Render(int[] Matrix, DataMatrixSymbolInfo info, Graphics g, Rectangle rect)
+		{
+            // The state is saved before AlterTransform changes the transform, so g.Restore removes
+            // the rotation before the caller sees g again.
+            GraphicsState state = g.Save(); 
+            using (Brush foreBrush = new SolidBrush(_foreColor))
+            {
+                using (Brush backBrush = new SolidBrush(_backColor))
+                {
+                    // Index 0 paints _backColor and index 1 paints _foreColor, so a set bit draws
+                    // ForeColor.
+                    Brush[] Brushes = {backBrush, foreBrush};
+
+                    Rectangle Actual    = AlterTransform(rect, g);
+                    g.FillRectangle(backBrush, Actual);
+                    
+                    SymbolMatrixBuilder m = new SymbolMatrixBuilder();
+                    int[,] draw_mat = m.Build(info.MatrixRows, info.MatrixColumns);
+
+                    for(int r = 0; r <= draw_mat.GetUpperBound(0); r++)
+                    {
+                        for(int c = 0; c <= draw_mat.GetUpperBound(1); c++)
+                        {
+                            int cell = draw_mat[r, c];
+                            // Cells above 10 refer to a codeword bit: cell / 10 - 1 is the index
+                            // into Matrix and cell % 10 is the bit, with 1 as the most
+                            // significant. For example, cell 53 reads Matrix[4] with mask 1 << 5 =
+                            // 32 and stores 0 or 1. Other cells keep the value Build gave them.
+                            if(cell > 10)
+                            {
+                                int index  = cell / 10 - 1;
+                                int bitPos = cell % 10;
+                                if(bitPos > 0)
+                                {
+                                    int mask = 1 << (8 - bitPos);
+                                    draw_mat[r, c] = (Matrix[index] & mask) / mask;
+                                }
+                            }
+                        }
+                    }
+
+                    int rows    = draw_mat.GetUpperBound(0) + 1;
+                    int columns = draw_mat.GetUpperBound(1) + 1;
+
+                    // Number of data regions across and down, from the matrix size divided by the
+                    // region size.
+                    int RegionHorzCnt = columns / (info.DataRegionColumns);
+                    int RegionVertCnt = rows / (info.DataRegionRows);
+
+                    _rows     = info.SymbolDataRows;
+                    _columns  = info.SymbolDataColumns;
+                    if(!_hasModuleSize) 
+                    { 
+                        // For example, a 200 x 150 area with 20 columns and 10 rows gives 10 and
+                        // 15, so each module is 10 pixels.
+                        int h = Actual.Width/info.SymbolDataColumns;
+                        int v = Actual.Height/info.SymbolDataRows;
+                        _moduleSize = h > v ? v : h;                
+                    }
+                    // left and top are the edges of the centred symbol. For example, Actual.Width
+                    // 100 with 10 modules of 8 gives a left offset of (100 - 80) / 2 = 10.
+                    int left = Actual.X + (Actual.Width  - _moduleSize * info.SymbolDataColumns)/2; 
+                    int top  = Actual.Y + (Actual.Height - _moduleSize * info.SymbolDataRows)   /2;
+
+                    for(int vert = 0; vert < RegionVertCnt; vert++)
+                    {
+                        for(int horz = 0; horz < RegionHorzCnt; horz++)
+                        {
+                            // Each data region is framed as follows: the top row alternates
+                            // starting with ForeColor, the left column is solid ForeColor, the
+                            // right column alternates by row, and the bottom row is solid
+                            // ForeColor.
+                            int Y = top + vert*(info.DataRegionColumns+2)*_moduleSize;
+                            int regionX = left + horz*(info.DataRegionColumns+2)*_moduleSize;
+                            int X = regionX;
+                            for(int i = 0; i < info.DataRegionColumns + 2; i++)
+                            {
+                                g.FillRectangle(Brushes[(i+1)%2], X, Y, _moduleSize, _moduleSize);
+                                X += _moduleSize;
+                            }
+                            Y += _moduleSize;
+                            for(int i = 0; i < info.DataRegionRows; i++)
+                            {
+                                X = regionX;
+                                g.FillRectangle(Brushes[1], X, Y, _moduleSize, _moduleSize);
+                                X += _moduleSize;
+                                for(int j = 0; j < info.DataRegionColumns; j++)
+                                {
+                                    // Every cell read here indexes Brushes, so after the loop
+                                    // above it must be 0 or 1.
+                                    int bit = draw_mat[vert*info.DataRegionRows + i, horz*info.DataRegionColumns + j];
+                                    g.FillRectangle(Brushes[bit], X, Y, _moduleSize, _moduleSize);
+                                    X += _moduleSize;
+                                }
+                                g.FillRectangle(Brushes[(i+1)%2], X, Y, _moduleSize, _moduleSize);
+                                Y += _moduleSize;
+                            }
+                            X = regionX;
+                            g.FillRectangle(Brushes[1], X, Y, _moduleSize * (info.DataRegionColumns+2), _moduleSize);
+                        }
+                    }
+                    if(_orientation != SymbolOrientation.Horizontal)
+                    {
+                        // In vertical mode the drawing happened in rotated coordinates starting at
+                        // 0,0, with top measured from rect's right edge. The bounds therefore add
+                        // rect's offset, count top back from that edge and swap width and height.
+                        _bounds.Y      = left + rect.Y;
+                        _bounds.X      = rect.X + rect.Width - top - _rows * _moduleSize;
+                        _bounds.Width  = _rows    * _moduleSize;
+                        _bounds.Height = _columns * _moduleSize;
+                    }
+                    else 
+                    {
+                        _bounds.Y      = top;
+                        _bounds.X      = left;
+                        _bounds.Width  = _columns * _moduleSize;
+                        _bounds.Height = _rows    * _moduleSize;
+                    }
+                }
+            }
+            g.Restore(state);
+        }
+
+        private Rectangle AlterTransform(Rectangle rect, System.Drawing.Graphics g)
+        {
+            Rectangle Actual;
+            if(_orientation == SymbolOrientation.Horizontal) 
+            {
+                Actual = rect;
+            }
+            else
+            {
+                // Moves the origin to the top-right corner of rect and rotates 90 degrees
+                // clockwise. Local x then runs down the page, and the symbol is laid out in a rect
+                // of swapped size at 0,0.
+                g.TranslateTransform(rect.X+rect.Width, rect.Y);
+                g.RotateTransform(90.0f);
+                Actual = new Rectangle(0, 0, rect.Height, rect.Width);
+            }
+            return Actual;
+        }
+		#endregion
+
+
+		#region Destructor and Dispose methods
+
+        private void Dispose(bool disposing)
+        {
+            _disposed = true;
+            if (_license != null) 
+            {
+                _license.Dispose();
+                _license = null;
+            }
+        }
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		~DataMatrix()
+		{
+			Dispose(false);
+		}
+
+        #endregion
+		
+	}
+
+    #endregion
 }
