@@ -462,8 +462,7 @@ public partial class DataMatrix
 		{
 			if (this.base256Count < 250)
 			{
-				int i = base.Randomise255(this.base256Count, this.base256LengthIndex);
-				this.SetCodeword(i, this.base256LengthIndex);
+				this.SetCodeword(base.Randomise255(this.base256Count, this.base256LengthIndex), this.base256LengthIndex);
 				return;
 			}
 			base.OpenSlot(this.base256LengthIndex);
@@ -471,10 +470,8 @@ public partial class DataMatrix
 			{
 				this.SetCodeword(base.Randomise255((this.codewords[k] - base.Randomise255(0, k - 1) + 256) % 256, k), k);
 			}
-			int j = base.Randomise255(this.base256Count / 250 + 249, this.base256LengthIndex);
-			this.SetCodeword(j, this.base256LengthIndex);
-			j = base.Randomise255(this.base256Count % 250, this.base256LengthIndex + 1);
-			this.SetCodeword(j, this.base256LengthIndex + 1);
+			this.SetCodeword(base.Randomise255(this.base256Count / 250 + 249, this.base256LengthIndex), this.base256LengthIndex);
+			this.SetCodeword(base.Randomise255(this.base256Count % 250, this.base256LengthIndex + 1), this.base256LengthIndex + 1);
 		}
 		private void EncodeBase256Char()
 		{
