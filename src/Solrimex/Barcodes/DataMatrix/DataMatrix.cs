@@ -257,14 +257,14 @@ namespace Solrimex.Barcodes
 				throw new System.ObjectDisposedException(this.ToString(), "Instance already disposed");
 
             int buffSize = 0; 
-            int[] Matrix = null;
+            int[] codewords = null;
             DataMatrixSymbolInfo info;
             DataMatrixEncoder Encoder = new DataMatrixEncoder();
             try
             {
-                // Matrix and info are used after the try, so an exception here always leaves
-                // before placement. The encoder is disposed on both paths.
-                Matrix = Encoder.EncodeBytes(buffer);
+                // The codewords and info are used after the try, so an exception here always
+                // leaves before placement. The encoder is disposed on both paths.
+                codewords = Encoder.EncodeBytes(buffer);
                 buffSize = Encoder.CodewordCount();
                 // The codeword count is only known after encoding, so the limit can only be
                 // checked at this point.
@@ -281,8 +281,8 @@ namespace Solrimex.Barcodes
             }
 
             ModulePlacer placer = new ModulePlacer();
-            placer.Place(Matrix, info);
-            Render(Matrix, info, g, rect);
+            placer.Place(codewords, info);
+            Render(codewords, info, g, rect);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace Solrimex.Barcodes
         /// <param name="rect">The rectangle in which to render the barcode</param>
         public void Render(string text, Graphics g, Rectangle rect) 
         {
-            int[] Matrix = null;
+            int[] codewords = null;
 
 			if (_disposed)
 				throw new System.ObjectDisposedException(this.ToString(), "Instance already disposed");
@@ -305,7 +305,7 @@ namespace Solrimex.Barcodes
 			try
 			{
 				Encoder.SetSymbolSize(_size);
-				Matrix = Encoder.Encode(text, _encoding);
+				codewords = Encoder.Encode(text, _encoding);
 
 				buffSize = Encoder.CodewordCount();
 				if(buffSize > CodewordValues.MaxBufferSize) 
@@ -321,12 +321,12 @@ namespace Solrimex.Barcodes
 			}
 
 			ModulePlacer placer = new ModulePlacer();
-            placer.Place(Matrix, info);
+            placer.Place(codewords, info);
 
-			Render(Matrix, info, g, rect);
+			Render(codewords, info, g, rect);
 		}
 
-		private void Render(int[] Matrix, DataMatrixSymbolInfo info, Graphics g, Rectangle rect)
+		private void Render(int[] codewords, DataMatrixSymbolInfo info, Graphics g, Rectangle rect)
 		{
             // The state is saved before AlterTransform changes the transform, so g.Restore removes
             // the rotation before the caller sees g again.
@@ -342,18 +342,18 @@ namespace Solrimex.Barcodes
                     Rectangle Actual    = AlterTransform(rect, g);
                     g.FillRectangle(backBrush, Actual);
                     
-                    SymbolMatrixBuilder m = new SymbolMatrixBuilder();
-                    int[,] draw_mat = m.Build(info.MatrixRows, info.MatrixColumns);
+                    SymbolMatrixBuilder builder = new SymbolMatrixBuilder();
+                    int[,] modules = builder.Build(info.MatrixRows, info.MatrixColumns);
 
-                    for(int r = 0; r <= draw_mat.GetUpperBound(0); r++)
+                    for(int r = 0; r <= modules.GetUpperBound(0); r++)
                     {
-                        for(int c = 0; c <= draw_mat.GetUpperBound(1); c++)
+                        for(int c = 0; c <= modules.GetUpperBound(1); c++)
                         {
-                            int cell = draw_mat[r, c];
+                            int cell = modules[r, c];
                             // Cells above 10 refer to a codeword bit: cell / 10 - 1 is the index
-                            // into Matrix and cell % 10 is the bit, with 1 as the most
-                            // significant. For example, cell 53 reads Matrix[4] with mask 1 << 5 =
-                            // 32 and stores 0 or 1. Other cells keep the value Build gave them.
+                            // into codewords and cell % 10 is the bit, with 1 as the most
+                            // significant. For example, cell 53 reads codewords[4] with mask 1 << 5
+                            // = 32 and stores 0 or 1. Other cells keep the value Build gave them.
                             if(cell > 10)
                             {
                                 int index  = cell / 10 - 1;
@@ -361,14 +361,14 @@ namespace Solrimex.Barcodes
                                 if(bitPos > 0)
                                 {
                                     int mask = 1 << (8 - bitPos);
-                                    draw_mat[r, c] = (Matrix[index] & mask) / mask;
+                                    modules[r, c] = (codewords[index] & mask) / mask;
                                 }
                             }
                         }
                     }
 
-                    int rows    = draw_mat.GetUpperBound(0) + 1;
-                    int columns = draw_mat.GetUpperBound(1) + 1;
+                    int rows    = modules.GetUpperBound(0) + 1;
+                    int columns = modules.GetUpperBound(1) + 1;
 
                     // Number of data regions across and down, from the matrix size divided by the
                     // region size.
@@ -416,7 +416,7 @@ namespace Solrimex.Barcodes
                                 {
                                     // Every cell read here indexes Brushes, so after the loop
                                     // above it must be 0 or 1.
-                                    int bit = draw_mat[vert*info.DataRegionRows + i, horz*info.DataRegionColumns + j];
+                                    int bit = modules[vert*info.DataRegionRows + i, horz*info.DataRegionColumns + j];
                                     g.FillRectangle(Brushes[bit], X, Y, _moduleSize, _moduleSize);
                                     X += _moduleSize;
                                 }
