@@ -352,10 +352,6 @@ namespace Solrimex.Barcodes
 				else
 					return false;
 			}
-			finally
-			{
-				barcodeWriter = null;
-			}
 		}
 		
 		#endregion
