@@ -687,19 +687,19 @@ namespace Solrimex.Barcodes
         {
             // BitArray built from an int puts its least significant bit at index 0. The pattern is
             // therefore read from bit codewordWidth (17) downward.
-            System.Collections.BitArray f = new System.Collections.BitArray( new int[]{val} );
+            System.Collections.BitArray bits = new System.Collections.BitArray( new int[]{val} );
             int i = codewordWidth;
             // Leading zeros above the highest set bit are skipped, so each pattern draws only as
             // many modules as its significant bits. For example, truncatedStop (1) draws a single
             // foreground module. A val with no set bit at or below 17 drives i below 0, and
             // BitArray.Get then throws.
-            while(!f.Get(i))
+            while(!bits.Get(i))
             {
                 i--;
             }
             for(int j = i; j >= 0; j--)
             {
-                Brush brush =  f.Get(j) ? fore : back;
+                Brush brush =  bits.Get(j) ? fore : back;
                 g.FillRectangle(brush, x, y, _moduleWidth, _moduleHeight);
                 x += _moduleWidth;
             }
